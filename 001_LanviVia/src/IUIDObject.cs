@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Object carrying a settable integer uid.
+/// </summary>
+public interface IUIDObject 
+{
+    int uid { get; set; }
+}

@@ -1,0 +1,17 @@
+using System;
+namespace SimpleJSON
+{
+	/// <summary>
+	/// Numbering starts at 1, so a zero tag matches no member.
+	/// </summary>
+	public enum JSONBinaryTag
+	{
+		Array = 1,
+		Class = 2,
+		Value = 3,
+		IntValue = 4,
+		DoubleValue = 5,
+		BoolValue = 6,
+		FloatValue = 7,
+	}
+}

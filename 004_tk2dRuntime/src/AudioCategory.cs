@@ -1,0 +1,9 @@
+/// <summary>
+/// Categories for audio playback.
+/// </summary>
+public enum AudioCategory
+{
+	Music,
+	SoundEffects,
+	Speech
+}

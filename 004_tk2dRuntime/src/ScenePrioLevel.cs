@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum ScenePrioLevel
+{
+    /// <summary>
+    /// Ordered from lowest to highest priority.
+    /// </summary>
+    Low,
+    Normal,
+    High
+}
