@@ -107,11 +107,11 @@ public class CBTGameInit : MonoBehaviour
 
 
         // Set the default values.
-        CAudioManager.Instance.SetCategoryVolume(AudioCategory.CAT_MUSIC, CBTConstants.DEFAULT_MUSIC_VOLUME);
+        CAudioManager.Instance.SetCategoryVolume(AudioCategory.Music, CBTConstants.DEFAULT_MUSIC_VOLUME);
         // Volumes are set only after the audio manager is added, since they go through
         // CAudioManager.Instance.
-        CAudioManager.Instance.SetCategoryVolume(AudioCategory.CAT_SFX, CBTConstants.DEFAULT_SFX_VOLUME);
-        CAudioManager.Instance.SetCategoryVolume(AudioCategory.CAT_SPEECH, CBTConstants.DEFAULT_SPEECH_VOLUME);
+        CAudioManager.Instance.SetCategoryVolume(AudioCategory.SoundEffects, CBTConstants.DEFAULT_SFX_VOLUME);
+        CAudioManager.Instance.SetCategoryVolume(AudioCategory.Speech, CBTConstants.DEFAULT_SPEECH_VOLUME);
         
         Application.targetFrameRate = 30;
         Screen.orientation = ScreenOrientation.AutoRotation;

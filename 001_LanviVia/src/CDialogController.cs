@@ -75,7 +75,7 @@ public class CDialogController : MonoBehaviour
 	{
 		if( CAudioManager.Instance != null )
 		{
-			CAudioManager.Instance.StopAndClearCategory( AudioCategory.DIALOGUES ) ;
+			CAudioManager.Instance.StopAndClearCategory( AudioCategory.Speech ) ;
 		}
 		m_RunningDialog = null ;
 		m_iDialogStepId = -1 ;

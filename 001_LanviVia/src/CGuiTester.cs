@@ -1,6 +1,5 @@
 using UnityEngine;
 using LanviVia;
-using PRG_Common;
 
 /// <summary>
 /// Minimal logic that loads the prefab tester GUI scene.
@@ -42,17 +41,17 @@ public class CGuiTester : MonoBehaviour
       // Init some global defaults.
       CGuiButton.SfxPressDefault = "sfx_me_button_fwrd";
 
-      PRG_Common.CDralaviaMasterManager.Instance.AddManager<PRG_Common.CInputManager>("InputManager");
-      PRG_Common.CDralaviaMasterManager.Instance.AddManager<PRG_Common.CAudioManager>("AudioManager");
-      PRG_Common.CDralaviaMasterManager.Instance.AddManager<PRG_Common.CGuiManager>("GuiManager");
-      PRG_Common.CDralaviaMasterManager.Instance.AddManager<PRG_Common.CLogicManager>("LogicManager");
+      CDralaviaMasterManager.Instance.AddManager<CInputManager>("InputManager");
+      CDralaviaMasterManager.Instance.AddManager<CAudioManager>("AudioManager");
+      CDralaviaMasterManager.Instance.AddManager<CGuiManager>("GuiManager");
+      CDralaviaMasterManager.Instance.AddManager<CLogicManager>("LogicManager");
 
 
 
       // Set the default values.
-      CAudioManager.Instance.SetCategoryVolume(AudioCategory.CAT_MUSIC,  CBTConstants.DEFAULT_MUSIC_VOLUME);
-      CAudioManager.Instance.SetCategoryVolume(AudioCategory.CAT_SFX, CBTConstants.DEFAULT_SFX_VOLUME);
-      CAudioManager.Instance.SetCategoryVolume(AudioCategory.CAT_SPEECH, CBTConstants.DEFAULT_SPEECH_VOLUME);
+      CAudioManager.Instance.SetCategoryVolume(AudioCategory.Music,  CBTConstants.DEFAULT_MUSIC_VOLUME);
+      CAudioManager.Instance.SetCategoryVolume(AudioCategory.SoundEffects, CBTConstants.DEFAULT_SFX_VOLUME);
+      CAudioManager.Instance.SetCategoryVolume(AudioCategory.Speech, CBTConstants.DEFAULT_SPEECH_VOLUME);
       
       Application.targetFrameRate = 30;
       // Unlike the game start-up, the tester locks the screen to landscape left.
@@ -63,7 +62,7 @@ public class CGuiTester : MonoBehaviour
       Screen.autorotateToPortraitUpsideDown = false;
 
       // Added after the managers, since it goes through CLogicManager.Instance.
-      PRG_Common.CLogicManager.Instance.AddLogic<CTestLogic>();
+      CLogicManager.Instance.AddLogic<CTestLogic>();
 
       bAwaked = true;
     }

@@ -1,6 +1,5 @@
 using LanviVia;
 using UnityEngine;
-using PRGCommonBasic;
 
 public class COrthoFrustumCalculator : MonoBehaviour
 {

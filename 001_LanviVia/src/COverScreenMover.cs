@@ -64,7 +64,7 @@ public class COverScreenMover : MonoBehaviour
                 m_MovingObject.transform.position = m_vStartPos;
                 if (CGameManager.Instance != null)
                 {
-                    CGameManager.Instance.GetHudCursor().EnableCursor(false);    
+                    CGameManager.Instance.GetHudCursor().EnableCursor(false, false);    
                 }
                 
                 // Progress counts down from 1 to 0, so Lerp runs from the end position back toward

@@ -332,7 +332,7 @@ public class CPostEffectNightFader : MonoBehaviour
 
 					if( pick >= 0 )
 					{
-						CAudioManager.Instance.Play( m_sThunderEffectSounds[pick], PlayType.PT_SINGLE );
+						CAudioManager.Instance.Play( m_sThunderEffectSounds[pick], PlayType.Once );
 					}
 				}
 			}

@@ -90,7 +90,7 @@ public class CQuestController : MonoBehaviour {
   /// </summary>
   public void StopQuest() {
     if (CAudioManager.Instance != null) {
-      CAudioManager.Instance.StopAndClearCategory(AudioCategory.VOICE);
+      CAudioManager.Instance.StopAndClearCategory(AudioCategory.Speech);
     }
 
     if (m_RunningQuest != null) {

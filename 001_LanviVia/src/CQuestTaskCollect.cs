@@ -222,7 +222,7 @@ public class CQuestTaskCollect : CQuestTaskBase
 		if ( m_bLocalFinished == true && m_bFinishSoundPlayed == false ) {
 			// CSoundManager is the null check here, but CAudioManager is the one used to play.
 			if ( CSoundManager.Instance != null ){
-				CAudioManager.Instance.Play( m_pSfxFoundAll, PlayType.Loop_SameObject );
+				CAudioManager.Instance.Play( m_pSfxFoundAll, PlayType.Once );
 				
 				m_bFinishSoundPlayed = true;
 				m_bLocalSoundFinished = false;
@@ -236,7 +236,7 @@ public class CQuestTaskCollect : CQuestTaskBase
 				m_bLocalSoundFinished = true;
 			}
 			else {
-				// The finish sound loops on one object, so "done" means it is no longer playing.
+				// The finish sound plays once, so "done" means it is no longer playing.
 				m_bLocalSoundFinished = !CAudioManager.Instance.IsPlaying( m_pSfxFoundAll );
 			}
 		}

@@ -284,7 +284,7 @@ public class CSceneDialog : CDataObject
         // always clear speech line
         if (CAudioManager.Instance != null)
         {
-            CAudioManager.Instance.StopAndClearCategory(AudioCategory.SPEECH);
+            CAudioManager.Instance.StopAndClearCategory(AudioCategory.Speech);
         }
 
         if (_textIdx < 0 || _textIdx >= NumTexts)
@@ -402,7 +402,7 @@ public class CSceneDialog : CDataObject
     {
         if (CAudioManager.Instance != null)
         {
-            CAudioManager.Instance.StopAndClearCategory(AudioCategory.SPEECH);
+            CAudioManager.Instance.StopAndClearCategory(AudioCategory.Speech);
         }
 
         CInsceneObjectDataHandler objHandler = GameObject.FindObjectOfType<CInsceneObjectDataHandler>();

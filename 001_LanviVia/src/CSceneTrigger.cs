@@ -1,6 +1,4 @@
 using LanviVia;
-using PRG;
-using PRGTools;
 using UnityEngine;
 
 
@@ -65,7 +63,7 @@ public class CSceneTrigger : CSceneItem
 		}
 
 		if (IsChildLocationTrigger) {
-			LanviVia.CLocationBase location = CBaseDataHandler.GetDataObjectByUIDOrNull<CLocationBase>(ChildLocationUID);
+			CLocationBase location = CBaseDataHandler.GetDataObjectByUIDOrNull<CLocationBase>(ChildLocationUID);
 			if(location != null)
 			{
 				LanviVia.CLocationManager.Instance.HandleLocationSwitch(location.m_LocationName);
@@ -107,7 +105,7 @@ public class CSceneTrigger : CSceneItem
 
             if (IsChildLocationTrigger)
             {
-                LanviVia.CLocationBase location = CBaseDataHandler.GetDataObjectByUIDOrNull<CLocationBase>(ChildLocationUID);
+                CLocationBase location = CBaseDataHandler.GetDataObjectByUIDOrNull<CLocationBase>(ChildLocationUID);
                 if (location != null)
                 {
                     LanviVia.CLocationManager.Instance.HandleLocationSwitch(location.m_LocationName);
@@ -118,7 +116,7 @@ public class CSceneTrigger : CSceneItem
         }
         else if (IsChildLocationTrigger)
         {
-            LanviVia.CLocationBase location = CBaseDataHandler.GetDataObjectByUIDOrNull<CLocationBase>(ChildLocationUID);
+            CLocationBase location = CBaseDataHandler.GetDataObjectByUIDOrNull<CLocationBase>(ChildLocationUID);
             if (location != null)
             {
                 LanviVia.CLocationManager.Instance.HandleLocationSwitch(location.m_LocationName);

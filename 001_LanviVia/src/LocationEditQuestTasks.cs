@@ -1,5 +1,4 @@
 using UnityEngine;
-using PRG_Common;
 using LanviVia;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -77,7 +76,7 @@ public class CQuestTaskTrigger : CQuestTaskBase
 
     // Child-location triggers do not play the find sound.
     if(CAudioManager.Instance != null && ! Trigger.IsChildLocationTrigger)
-      CAudioManager.Instance.Play("sfx_sc_object_find",PlayType.SFX);
+      CAudioManager.Instance.Play("sfx_sc_object_find",PlayType.Once);
   }
 
   public override void StartTask()

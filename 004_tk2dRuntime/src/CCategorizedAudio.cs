@@ -232,8 +232,8 @@ public class CCategorizedAudio : MonoBehaviour
 				source.loop = false;
 			}
 			
-			// ONCE always restarts the clip; other play types start only if not already playing.
-			if (m_PlayType == PlayType.ONCE || (m_PlayType != PlayType.ONCE && !AudioSource.isPlaying))
+			// Once always restarts the clip; other play types start only if not already playing.
+			if (m_PlayType == PlayType.Once || (m_PlayType != PlayType.Once && !AudioSource.isPlaying))
 			{
 				UpdateVolume();
 				UpdateMute();

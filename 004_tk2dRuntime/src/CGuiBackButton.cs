@@ -1,8 +1,6 @@
 using UnityEngine;
 
-using RendaVexBase;
 
-using STR = RendaVexBase.CStringTable;
 
 [ExecuteInEditMode]
 public class CGuiBackButton : CGuiButton
@@ -33,10 +31,10 @@ public class CGuiBackButton : CGuiButton
       // play sound
       if ( SfxPress != null && SfxPress.Length > 0 )
       { if (SfxPress != "#NONE#")
-          CAudioManager.Instance.Play ( SfxPress,      RendaVexBase.PlayType.Once );
+          CAudioManager.Instance.Play ( SfxPress,      PlayType.Once );
       }
       else if ( CGuiButton.SfxPressDefault != null && CGuiButton.SfxPressDefault.Length > 0 && CGuiButton.SfxPressDefault != "#NONE#" )
-        CAudioManager.Instance.Play ( CGuiButton.SfxPressDefault, RendaVexBase.PlayType.Once );
+        CAudioManager.Instance.Play ( CGuiButton.SfxPressDefault, PlayType.Once );
       // play sound END
 
       m_bFiredByHW = true;

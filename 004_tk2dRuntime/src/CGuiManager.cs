@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Telrazo.Debugging;
 
 /// <summary>
 /// Singleton set when added and cleared when removed; Instance is null outside that span.

@@ -278,6 +278,8 @@ public class CInputManager : CDralaviaManagerBase
         // the next update.
         m_bBackPressed = Input.GetKeyUp(KeyCode.Escape);
 		#endregion //Mouse and Touch Input
+        Acceleration();
+        TextInput();
     }
 
     #region get input positions
@@ -555,7 +557,7 @@ public class CInputManager : CDralaviaManagerBase
     public void StartTextFieldModification(string _text, TouchScreenKeyboardType _Type, bool _Secure, bool _AutoCorrection)
     {
         // Set up the keyboard to secure input
-        s_Keyboard = TouchScreenKeyboard.Open(_text, _Type, false, false, _Secure);
+        s_Keyboard = TouchScreenKeyboard.Open(_text, _Type, _AutoCorrection, false, _Secure);
         m_sKeyBoardText = _text;
     }
 

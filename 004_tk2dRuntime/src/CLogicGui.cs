@@ -3,9 +3,7 @@ using System.Collections.Generic;
  
 using UnityEngine;
  
-using Telrazo.Debugging;
  
-using tk2dInternal;
 
 /// <summary>
 /// Owns its screens and turns raw button events into pressed, released and tipped calls.

@@ -98,6 +98,7 @@ public class CLogicShowError : CLogicGui
         m_GoScreen.GetComponent<Camera>().depth = 100;
 
         AddScreen(m_Screen);	// CLogicScreenで登録関係をやりなおす
+        m_bScreenInit = true;
 
         GameObject goNull = CUnityUtils.FindGameObject(m_GoScreen, "GuiNull");
         m_GoTextBox = CGuiCreator.CreateGuiTextBox(goNull);

@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using tk2dInternal;
 
 /// <summary>
 /// Serializable so Unity can store these fields with the objects holding them.

@@ -895,7 +895,7 @@ public class CUnityUtils
                 if (childTransform != null)
                 {
                     // move the child local position according to its new position
-                    if (childTransform.localPosition.x != 0)
+                    if ((_horizontal ? childTransform.localPosition.x : childTransform.localPosition.y) != 0)
                     {
                         Vector3 posChild = childTransform.localPosition;
                         if (_horizontal)
@@ -1641,7 +1641,7 @@ public class CUnityUtils
         if (_fGravity == 0)
             return -1;
 
-        // Solves for the times at which y equals _yPos, and returns the y of the later root if it
+        // Solves for the times at which y equals _yPos, and returns the x of the later root if it
         // is positive, otherwise the earlier one, otherwise 0. When the discriminant is negative,
         // both roots are NaN and the result is 0.
         float p = (_StartVelocity.y * _fSpeedFactor) / (_fGravity * 0.5f);
@@ -1650,11 +1650,11 @@ public class CUnityUtils
         float t2 = p - Mathf.Sqrt((p * p) - q);
         if (t1 > 0)
         {
-            return GetTrajectoryPosition(_StartPos, _StartVelocity, t1, _fGravity, _fSpeedFactor, _windAcc).y;
+            return GetTrajectoryPosition(_StartPos, _StartVelocity, t1, _fGravity, _fSpeedFactor, _windAcc).x;
         }
         if (t2 > 0)
         {
-            return GetTrajectoryPosition(_StartPos, _StartVelocity, t2, _fGravity, _fSpeedFactor, _windAcc).y;
+            return GetTrajectoryPosition(_StartPos, _StartVelocity, t2, _fGravity, _fSpeedFactor, _windAcc).x;
         }
         return 0;
     }

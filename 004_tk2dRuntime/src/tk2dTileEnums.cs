@@ -9,7 +9,8 @@ public enum tk2dTileInfoPlaceFunc : int
 	PLACEFUNC_RANDOM,
 	PLACEFUNC_STREET,
 	PLACEFUNC_BORDER,
-	PLACEFUNC_COUNT
+	PLACEFUNC_COUNT,
+	PLACEFUNC_ERROR
 };
 
 /// <summary>

@@ -271,6 +271,7 @@ public class CDataStorage
     {
         CDataHeader dataheader = GetDataHeaderForId(_BlockId);
         CDataBlock currentBlock = GetStartBlockForHeader(dataheader);
+        if (currentBlock == null) return;
 
         // Sizes must stay below 2^30, because bit 30 of the same field is the dirty flag.
         dataheader.DataSize = _Data.Length;
@@ -290,6 +291,9 @@ public class CDataStorage
                 currentBlock.m_NextBlockIdx = GetEmptyBlockIdx();
             }
             int nextblockidx = currentBlock.m_NextBlockIdx;
+            // No free block left (logged): the rest is not stored, so reading this id gives null.
+            if (nextblockidx < 0)
+                break;
             currentBlock = m_Blocks[nextblockidx];
             copiedsize = currentBlock.CopyFromArray(_Data, copiedsize, m_BlockDataSize);
             if (currentBlock.IsDirty)
@@ -320,6 +324,7 @@ public class CDataStorage
         CDataHeader dataheader = GetDataHeaderForId(_BlockId);
         if (dataheader.m_Version != _Version) return null;
         CDataBlock currentBlock = GetStartBlockForHeader(dataheader);
+        if (currentBlock == null) return null;
 
         if (_Data == null || _Data.Length < dataheader.DataSize)
             _Data = new byte[dataheader.DataSize];
@@ -384,6 +389,7 @@ public class CDataStorage
             if (idx < 0)
             {
                 LogError("No more free blocks available");
+                return null;
             }
             currentBlock = m_Blocks[idx];
             _DataHeader.m_StartBlockIdx = idx;

@@ -36,7 +36,8 @@ public class CDralaviaLocaXmlIO : CSingleton<CDralaviaLocaXmlIO>, IDralaviaLocaI
 	public string Language
 	{
 		get { return Languages [_LanguageId]; }
-		set { _LanguageId = Languages.IndexOf (value); }
+		// An unknown language falls back to the first one listed in the file.
+		set { _LanguageId = System.Math.Max (0, Languages.IndexOf (value)); }
 	}
 
 	Dralavia.Xml.XmlDocument _Document;

@@ -98,7 +98,7 @@ namespace LanviVia
 				if(btn != null)
 				{
 					btn.Enabled = bEnabled;
-					btn.m_eState = (bEnabled == true ? CStateObjects.EState.ENABLED : CStateObjects.EState.DISABLED);
+					btn.m_eState = (bEnabled == true ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED);
 				}
 			}
 		}
@@ -122,12 +122,12 @@ namespace LanviVia
 					if(bTarget == true)
 					{
 						btn.Enabled = bEnabled;
-						btn.m_eState = (bEnabled == true ? CStateObjects.EState.ENABLED : CStateObjects.EState.DISABLED);
+						btn.m_eState = (bEnabled == true ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED);
 					}
 					else //invert
 					{
 						btn.Enabled = !bEnabled;
-						btn.m_eState = (!bEnabled == true ? CStateObjects.EState.ENABLED : CStateObjects.EState.DISABLED);
+						btn.m_eState = (!bEnabled == true ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED);
 					}
 				}
 			}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PRG_CommonUnityExtensions;
 using UnityEngine;
 using MelveLio;
 

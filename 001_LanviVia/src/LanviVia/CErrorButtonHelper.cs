@@ -88,7 +88,7 @@ namespace LanviVia
                     if (but != null)
                     {
                         but.Enabled = bEnabled;
-                        but.m_eState = bEnabled ? CStateObjects.EState.Normal : CStateObjects.EState.Disabled;
+                        but.m_eState = bEnabled ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED;
                     }
                 }
             }
@@ -114,12 +114,12 @@ namespace LanviVia
                         if (bMatch)
                         {
                             but.Enabled = bEnabled;
-                            but.m_eState = bEnabled ? CStateObjects.EState.Normal : CStateObjects.EState.Disabled;
+                            but.m_eState = bEnabled ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED;
                         }
                         else
                         {
                             but.Enabled = !bEnabled;
-                            but.m_eState = !bEnabled ? CStateObjects.EState.Normal : CStateObjects.EState.Disabled;
+                            but.m_eState = !bEnabled ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED;
                         }
                     }
                 }

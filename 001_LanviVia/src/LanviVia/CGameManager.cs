@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 namespace LanviVia
 {
-	public class CGameManager : LanviVia.CDralaviaManagerBase
+	public class CGameManager : CDralaviaManagerBase
 	{
 
 		/// <summary>
@@ -748,7 +748,7 @@ namespace LanviVia
 						if(bShowMenu && Instance.GetHudBasic() != null)
 						{
 							Instance.GetHudBasic().MenuRoot.Enabled = Instance.GetHudBasic().MenuRoot.RenderActive = true;
-							Instance.GetHudBasic().ChangeMode(CGuiHUDBasic.eMODE.MODE_NONE);
+							Instance.GetHudBasic().ChangeMode(CGuiHUDBasic.eMODE.MODE_NONE, false);
 						}
 						
 						if(Instance.GetHudCursor() != null)

@@ -19,7 +19,7 @@ namespace LanviVia
 			// base.OnStart comes first, which GuiScreens seems to need before it is searched.
 			base.OnStart();
 
-			GameObject goImageSwitcher = GuiNgui.CUnityUtils.FindGameObject(this.GuiScreens[0].gameObject, "ImageSwitcher");
+			GameObject goImageSwitcher = CUnityUtils.FindGameObject(this.GuiScreens[0].gameObject, "ImageSwitcher");
 			if(goImageSwitcher)
 			{
 				goImageSwitcher.active = !bHideImages;
@@ -40,7 +40,7 @@ namespace LanviVia
 
 			if(bStarted)
 			{
-				GameObject goImageSwitcher = GuiNgui.CUnityUtils.FindGameObject(this.GuiScreens[0].gameObject, "ImageSwitcher");
+				GameObject goImageSwitcher = CUnityUtils.FindGameObject(this.GuiScreens[0].gameObject, "ImageSwitcher");
 				if(goImageSwitcher)
 				{
 					goImageSwitcher.active = !bHide;

@@ -209,7 +209,7 @@ public class CGuiCursor : CLogicGui
         {
             return;
         }
-        CAudioManager.Instance.Play(m_pSfxClickNothing, PlayType.eSinglePlay);
+        CAudioManager.Instance.Play(m_pSfxClickNothing, PlayType.Once);
     }
 
     public void PlayHitSound()
@@ -219,7 +219,7 @@ public class CGuiCursor : CLogicGui
         {
             return;
         }
-        CAudioManager.Instance.Play(m_pSfxClickHit, PlayType.eSinglePlay);
+        CAudioManager.Instance.Play(m_pSfxClickHit, PlayType.Once);
     }
 }
 }

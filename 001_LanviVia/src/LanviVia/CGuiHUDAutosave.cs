@@ -30,7 +30,7 @@ namespace LanviVia
             MonoBehaviour.DontDestroyOnLoad(GuiScreens[0].gameObject);
 	    }
 
-        public override void OnGuiButtonReleased(dralaviaUI.CGuiButton _Button, System.String _EventIdentifier)
+        public override void OnGuiButtonReleased(CGuiButton _Button, System.String _EventIdentifier)
 	    {
 		    base.OnGuiButtonReleased(_Button, _EventIdentifier);
 	    }

@@ -262,7 +262,7 @@ public class CGuiHUDBasic : CGuiLogicBase
 
                         if (m_HelpFeedbackUsed != null)
                         {
-                            m_HelpFeedbackUsed.PlayRandom(PlayType.NO_FADE_OUT, 0.0f);
+                            m_HelpFeedbackUsed.PlayRandom(PlayType.Once, 0.0f);
                         }
                     }
                     // Marking the target as active disables the button until UpdateHelpCollect
@@ -495,13 +495,13 @@ public class CGuiHUDBasic : CGuiLogicBase
         {
             if (bEnabled == true && m_HelpFeedbackAviable != null)
             {
-                m_HelpFeedbackAviable.PlayRandom(PlayType.NO_FADE_OUT, 0.0f);
+                m_HelpFeedbackAviable.PlayRandom(PlayType.Once, 0.0f);
             }
 
             // set the new enable state of the CGuiElement
             SetElementEnabled(button, bEnabled);
             // set the new State to on or off
-            button.m_eState = (bEnabled) ? CStateObjects.EState.STATE_ON : CStateObjects.EState.STATE_OFF;
+            button.m_eState = (bEnabled) ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED;
 
             // Update the CGuiElement immediately
             button.Update();

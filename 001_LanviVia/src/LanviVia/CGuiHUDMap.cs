@@ -96,7 +96,7 @@ namespace LanviVia
 					m_fDoDelayedNotify = m_fDelayLoopTime;
 					m_FeedbackAnimButton = _Button;
 					m_FeedbackAnimButton.gameObject.transform.localScale = new Vector3(1.25f, 1.25f, 1.25f);
-					_Button.m_eState = CStateObjects.EState.NORMAL;
+					_Button.m_eState = CStateObjects.EState.STATE_NORMAL;
 					_Button.Update();
 					_Button.ScreenUpdate();
 					_Button.ScreenPostUpdate(_Button.Parent);

@@ -171,7 +171,7 @@ public class CGuiHUDPause : CGuiLogicBase, IDralaviaEventListener
 		if(CInputManager.IsBackKeyReleased() && m_BtnContinue != null)
 		{
 			if(m_BtnContinue.SfxPress != null && m_BtnContinue.SfxPress.Length > 0 && m_BtnContinue.SfxPress != "#NONE#")
-				CAudioManager.Instance.Play(m_BtnContinue.SfxPress, PlayType.eIASPLAYTYPEBACKGROUND);
+				CAudioManager.Instance.Play(m_BtnContinue.SfxPress, PlayType.Once);
 		}
 		
 		// An action stays set, so the removal request is repeated each update until the logic is
@@ -249,7 +249,7 @@ public class CGuiHUDPause : CGuiLogicBase, IDralaviaEventListener
 		{			
 			switch( aEventId )
 			{
-			case MelveLio.CSuMYesNoDialog.S_SELECT_YES:
+			case MelveLio.CSuMYesNoDialog.EVENT_ANSWER_YES:
 			{
 				CSoundManager.Instance.StopTakeFile();
 				
@@ -276,7 +276,7 @@ public class CGuiHUDPause : CGuiLogicBase, IDralaviaEventListener
 				}
 				break;
 			}
-			case MelveLio.CSuMYesNoDialog.S_SELECT_NO:
+			case MelveLio.CSuMYesNoDialog.EVENT_ANSWER_NO:
 			{
 				CSoundManager.Instance.StopTakeFile();
 				

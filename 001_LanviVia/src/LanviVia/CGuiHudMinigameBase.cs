@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LanviVia.Assets.Scripts;
-using PRG_CommonUnity;
 using UnityEngine;
-using PRG_CommonUnityBase;
 
 namespace LanviVia
 {
@@ -842,7 +839,7 @@ namespace LanviVia
                     SetButtonEnabled(m_pBtnForward, true)
                         ;
                     CDralaviaDebug.LogWarning("Playing Tut with delay " + m_fTutDelay);
-                    if (!CAudioManager.Instance.Play(m_sTutPrefabString, PlayType.ONCE, m_fTutDelay))
+                    if (!CAudioManager.Instance.Play(m_sTutPrefabString, PlayType.Once, m_fTutDelay))
                     {
                         CDralaviaDebug.Log("Tutorial Prefab Load Failed");
                     }
@@ -1181,7 +1178,7 @@ namespace LanviVia
                 }
             }
 
-            CAudioManager.Instance.Play(sound, PlayType.ONCE);
+            CAudioManager.Instance.Play(sound, PlayType.Once);
         }
 
         /// <summary>
@@ -1193,13 +1190,13 @@ namespace LanviVia
             if (m_pBtnHelp != null)
             {
                 m_pBtnHelp.Enabled = !bDisabled;
-                m_pBtnHelp.m_eState = !bDisabled ? CStateObjects.EState.ACTIVE : CStateObjects.EState.DISABLED;
+                m_pBtnHelp.m_eState = !bDisabled ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED;
             }
 
             if (m_pBtnPause != null)
             {
                 m_pBtnPause.Enabled = !bDisabled;
-                m_pBtnPause.m_eState = !bDisabled ? CStateObjects.EState.ACTIVE : CStateObjects.EState.DISABLED;
+                m_pBtnPause.m_eState = !bDisabled ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED;
             }
         }
     }

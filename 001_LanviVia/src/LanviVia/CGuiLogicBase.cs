@@ -50,7 +50,7 @@ namespace LanviVia
 		    base.OnUpdate();
 	    }
 
-        public override void OnGuiButtonReleased(dralaviaUI.CGuiButton _Button, System.String _EventIdentifier)
+        public override void OnGuiButtonReleased(CGuiButton _Button, System.String _EventIdentifier)
 	    {
 		    base.OnGuiButtonReleased(_Button, _EventIdentifier);
 	    }
@@ -67,8 +67,8 @@ namespace LanviVia
             else
             {
                 m_bVisible = bVisible;
-                GuiScreens[0].Enabled = bVisible;
-                GuiScreens[0].RenderActive = bVisible;
+                GuiScreens[0].Enabled(bVisible);
+                GuiScreens[0].RenderActive(bVisible);
             }
         }
         
@@ -135,7 +135,7 @@ namespace LanviVia
             if (button.Enabled != bEnabled || button.RenderActive != bEnabled)
             {
                 SetElementEnabled(button, bEnabled);
-                button.m_eState = bEnabled ? CStateObjects.EState.ISENABLED : CStateObjects.EState.ISDISABLED;
+                button.m_eState = bEnabled ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED;
                 // Runs one update pass at once so the new state shows this frame; bImmediately is
                 // not used.
                 button.Update();

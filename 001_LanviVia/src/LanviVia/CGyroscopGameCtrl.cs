@@ -1,4 +1,3 @@
-using PRG;
 using UnityEngine;
 
 namespace LanviVia

@@ -115,7 +115,7 @@ namespace LanviVia
                         // IsPlaying check keeps it from restarting every frame.
                         if( PlayTime < 5.0f && !CAudioManager.Instance.IsPlaying("mg_univ_timer_DDFK2") )
                         {
-                            CAudioManager.Instance.Play("mg_univ_timer_DDFK2", PlayType.LOOP);
+                            CAudioManager.Instance.Play("mg_univ_timer_DDFK2", PlayType.Loop);
                         }
 
                        if (PlayTime < 0.0f)
@@ -142,7 +142,7 @@ namespace LanviVia
                          m_ErrorCounter.Reset();
 
                          // The drum variant gets 180 seconds, the other variant 150.
-                         PlayTime = (int)(m_ClothRoot.minigame == CClothRoot.Minigame.DRUM ? 180 : 150);
+                         PlayTime = (int)(m_ClothRoot.minigame == CHudMinigame_Click.Minigame.DRUM ? 180 : 150);
                      }
                      break;             
              }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using PRG_Common;
 using UnityEngine;
 using Random = System.Random;
 
@@ -201,7 +200,7 @@ namespace LanviVia
                 {
                     i.m_GameButtons[idx].Selected = true;
                     i.m_GameButtons[idx].Enabled = false;
-                    i.m_GameButtons[idx].m_eState = CStateObjects.EState.FINISHED;
+                    i.m_GameButtons[idx].m_eState = CStateObjects.EState.STATE_DISABLED;
                 }
             }
         }

@@ -1,4 +1,3 @@
-using PRGCommonBasic;
 using UnityEngine;
 
 namespace LanviVia

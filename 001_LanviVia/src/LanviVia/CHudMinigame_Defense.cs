@@ -205,7 +205,7 @@ namespace LanviVia
 						// not already playing.
 						if (PlayTime < 5.0f && !CAudioManager.Instance.IsPlaying("mg_univ_timer_DDFK2"))
 						{
-							CAudioManager.Instance.Play("mg_univ_timer_DDFK2", PlayType.LOOP);
+							CAudioManager.Instance.Play("mg_univ_timer_DDFK2", PlayType.Loop);
 						}
 						// Time running out is a loss, so a time limit is kept even without misses.
 						if (PlayTime < 0)

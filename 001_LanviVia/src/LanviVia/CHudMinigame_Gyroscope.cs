@@ -1,6 +1,5 @@
 using System;
 
-using PRG_CommonUnityExtensions;
 using UnityEngine;
 
 namespace LanviVia
@@ -117,7 +116,7 @@ namespace LanviVia
                     m_GameCtrl.GameStart(false);
                     if (m_sMotorSound != null)
                     {
-                        CAudioManager.Instance.Play(m_sMotorSound, PlayType.eDefault);
+                        CAudioManager.Instance.Play(m_sMotorSound, PlayType.Once);
                     }
                     // Minigame 14 alone gets random atmosphere audio; passing null in the end
                     // states stops it.

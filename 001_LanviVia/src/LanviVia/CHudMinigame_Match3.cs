@@ -53,7 +53,7 @@ namespace LanviVia {
 				//Play tick sound
 				if ( m_fTimeLeft < 5.0f && !CAudioManager.Instance.IsPlaying( "mg_univ_timer_DDFK2" ) )
 				{
-					CAudioManager.Instance.Play( "mg_univ_timer_DDFK2", PlayType.PT_MULTI );
+					CAudioManager.Instance.Play( "mg_univ_timer_DDFK2", PlayType.Once );
 				}
 
 				// Reaching zero always ends the game as lost, even when points are close to the

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PRG_Common;
 using UnityEngine;
 using Random = System.Random;
 
@@ -285,7 +284,7 @@ namespace LanviVia
                     m_LampDisplay.IncreaseCount(true);
                     m_eMode = eMODE.MODE_INIT_ROUND;
 
-                    CAudioManager.Instance.Play(m_pSfxPositive, PlayType.Overlap, 0.5f);
+                    CAudioManager.Instance.Play(m_pSfxPositive, PlayType.Once, 0.5f);
 
                     break;
             }

@@ -449,7 +449,7 @@ namespace LanviVia
 				if (slot.m_SolutionElement != null)
 				{
 					slot.m_SolutionElement.Enabled		= bEnabled;
-					slot.m_SolutionElement.m_eState		= bEnabled ? CStateObjects.EState.e_Enabled : CStateObjects.EState.e_Disabled;
+					slot.m_SolutionElement.m_eState		= bEnabled ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED;
 				}
 			}
 		}

@@ -91,11 +91,11 @@ public class CHudMinigame_SetFlag : CGuiHudMinigameBase
         {
             if (_Button.Selected)
             {
-                CAudioManager.Instance.Play("mg12_16_38_place", PlayType.SFX);
+                CAudioManager.Instance.Play("mg12_16_38_place", PlayType.Once);
             }
             else
             {
-                CAudioManager.Instance.Play("mg12_16_38_remove", PlayType.SFX);
+                CAudioManager.Instance.Play("mg12_16_38_remove", PlayType.Once);
 
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using PRG_Common;
 using UnityEngine;
 
 namespace LanviVia

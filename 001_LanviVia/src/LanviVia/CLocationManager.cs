@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using MelveLio;
-using CutsceneSystem;
 using UnityEngine.SceneManagement;
 
 namespace LanviVia

@@ -55,17 +55,17 @@ namespace LanviVia
 		  case EGameState.MENU:
 			// With no game manager the switch is skipped and not retried, since the delay is
 			// already spent.
-			if ((UnityEngine.Object) CGameManager.Instance == (UnityEngine.Object) null)
+			if (CGameManager.Instance == null)
 			  break;
 			CGameManager.Instance.SwitchGameState(EGameState.CREATEMENU, CLogicLoading._params);
 			break;
 		  case EGameState.GAME:
-			if ((UnityEngine.Object) CGameManager.Instance == (UnityEngine.Object) null)
+			if (CGameManager.Instance == null)
 			  break;
 			CGameManager.Instance.SwitchGameState(EGameState.CREATEGAME, CLogicLoading._params);
 			break;
 		  case EGameState.MINIGAME:
-			if ((UnityEngine.Object) CGameManager.Instance == (UnityEngine.Object) null)
+			if (CGameManager.Instance == null)
 			  break;
 			CGameManager.Instance.SwitchGameState(EGameState.CREATEMINIGAME, CLogicLoading._params);
 			break;

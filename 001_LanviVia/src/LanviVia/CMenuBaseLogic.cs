@@ -1,5 +1,4 @@
 using System;
-using iAnalyticsNS;
 using Hashtable = System.Collections.Hashtable;
 using UnityEngine;
 
@@ -143,8 +142,8 @@ namespace LanviVia
                 return;
             }
             SetElementEnabled(button, bEnabled);
-            // An enabled button is put in ES_ACTIVE and a disabled one in ES_NORMAL.
-            button.m_eState = bEnabled ? CStateObjects.EState.ES_ACTIVE : CStateObjects.EState.ES_NORMAL;
+            // An enabled button is put in STATE_NORMAL and a disabled one in STATE_DISABLED.
+            button.m_eState = bEnabled ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED;
         }
 
         public static void SetElementEnabled(CGuiElement elem, bool bEnabled)

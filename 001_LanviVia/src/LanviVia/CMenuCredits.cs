@@ -1,6 +1,5 @@
 #region
 
-using PRGCommonBasic;
 using UnityEngine;
 
 #endregion

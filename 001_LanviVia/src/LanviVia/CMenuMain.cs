@@ -190,7 +190,7 @@ class CMenuMain : CMenuBaseLogic
 				// Slot i gets the 1-based id, e.g. index 0 becomes "1" and shows "01".
 				int mgIndex = (pageOffset+i);
 				m_MGButtons[i].EventIdentifier = mgIndex.ToString(); 
-				ChangeText(m_MGButtons[i], String.Format("{0:00}", mgIndex));
+				ChangeText(m_MGButtons[i], String.Format("{0:00}", mgIndex), 10u);
 			}
 			
 			// Also runs for null slots; the result depends on how SetButtonEnabled handles null.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PRG_Common;
 using MelveLio;
 
 namespace LanviVia
@@ -51,7 +50,7 @@ namespace LanviVia
         // if profile does not exist and is not in start menu
         if(! ModeNewGame && ! CDralaviaMasterManager.Instance.Get<CPersistenceManager>().GetProfile((byte)iBtIdx).IsUsed())
         {
-          m_SlotButtons[iBtIdx].m_eState = CStateObjects.EState.STATE_DISABLE;
+          m_SlotButtons[iBtIdx].m_eState = CStateObjects.EState.STATE_DISABLED;
           m_SlotIcons[iBtIdx].SetVisible(false);
         }
         else

@@ -1,4 +1,3 @@
-using iAnalyticsNS;
 using Hashtable = System.Collections.Hashtable;
 using UnityEngine;
 
@@ -29,7 +28,7 @@ namespace LanviVia
         {
             base.OnStart();
             m_ButNext = CUnityUtils.FindGameObject(GuiScreens[0].gameObject, "Btn_Next").GetComponent<CGuiButton>();
-            SetButtonEnabled(m_ButNext, false);
+            SetButtonEnabled(m_ButNext, false, true);
             CSoundManager.Instance.ChangeMusicTo("msc_ddfk_menu_title");
         }
 
@@ -58,7 +57,7 @@ namespace LanviVia
                 {
                     if (!CSoundManager.Instance.IsTakeFilePlaying())
                     {
-                        SetButtonEnabled(m_ButNext, true);
+                        SetButtonEnabled(m_ButNext, true, true);
                         m_bPlayNextTake = false;
                     }
                 }

@@ -41,7 +41,7 @@ namespace LanviVia
                 {
                     if (m_bIsSolved)
                     {
-                        CAudioManager.Instance.Play(m_DstSfx, PlayType.INGAME);
+                        CAudioManager.Instance.Play(m_DstSfx, PlayType.Once);
                     }
                     else
                     {

@@ -16,18 +16,18 @@ namespace LanviVia {
         }
 
         public bool MusikOn {
-            get { return CAudioManager.Instance.GetCategoryMute(AudioCategory.BACKGROUND); }
-            set { CAudioManager.Instance.SetCategoryMute(AudioCategory.BACKGROUND, value); }
+            get { return CAudioManager.Instance.GetCategoryMute(AudioCategory.Music); }
+            set { CAudioManager.Instance.SetCategoryMute(AudioCategory.Music, value); }
         }
 
         public bool EffectOn {
-            get { return CAudioManager.Instance.GetCategoryMute(AudioCategory.SFX); }
-            set { CAudioManager.Instance.SetCategoryMute(AudioCategory.SFX, value); }
+            get { return CAudioManager.Instance.GetCategoryMute(AudioCategory.SoundEffects); }
+            set { CAudioManager.Instance.SetCategoryMute(AudioCategory.SoundEffects, value); }
         }
 
         public bool SpeechOn {
-            get { return CAudioManager.Instance.GetCategoryMute(AudioCategory.SPEECH); }
-            set { CAudioManager.Instance.SetCategoryMute(AudioCategory.SPEECH, value); }
+            get { return CAudioManager.Instance.GetCategoryMute(AudioCategory.Speech); }
+            set { CAudioManager.Instance.SetCategoryMute(AudioCategory.Speech, value); }
         }
 
         public void Deserialize(string aStringData) {
@@ -44,9 +44,9 @@ namespace LanviVia {
 
             // Runs after DeSerialize, so each channel ends at its default volume whatever volume
             // the saved data set.
-            CAudioManager.Instance.SetCategoryVolume(AudioCategory.BACKGROUND, CBTConstants.DEFAULT_MUSIC_VOLUME);
-            CAudioManager.Instance.SetCategoryVolume(AudioCategory.SFX, CBTConstants.DEFAULT_SFX_VOLUME);
-            CAudioManager.Instance.SetCategoryVolume(AudioCategory.SPEECH, CBTConstants.DEFAULT_SPEECH_VOLUME);
+            CAudioManager.Instance.SetCategoryVolume(AudioCategory.Music, CBTConstants.DEFAULT_MUSIC_VOLUME);
+            CAudioManager.Instance.SetCategoryVolume(AudioCategory.SoundEffects, CBTConstants.DEFAULT_SFX_VOLUME);
+            CAudioManager.Instance.SetCategoryVolume(AudioCategory.Speech, CBTConstants.DEFAULT_SPEECH_VOLUME);
         }
 
         /// <summary>

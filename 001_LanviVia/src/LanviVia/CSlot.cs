@@ -1,4 +1,3 @@
-using PRG_CommonUnityExtensions;
 using UnityEngine;
 using MelveLio;
 

@@ -131,7 +131,7 @@ namespace LanviVia
                 {
                     _button.Enabled = bEnabled;
                     // Need button to be neutral for further correct/wrong touch selection after it has been held down (moved), then released
-                    _button.m_eState = bEnabled ? CStateObjects.EState.eNeutral : CStateObjects.EState.eOff;
+                    _button.m_eState = bEnabled ? CStateObjects.EState.STATE_NORMAL : CStateObjects.EState.STATE_DISABLED;
                 }
             }
         }

@@ -72,7 +72,7 @@ namespace LanviVia
             }
             if ((null != file) && (file.Length > 0))
             {
-                CAudioManager.Instance.Play(file, PlayType.ONESHOT);
+                CAudioManager.Instance.Play(file, PlayType.Once);
                 m_sCurrentJingle = file;
             }
           }
@@ -121,12 +121,12 @@ namespace LanviVia
                 // Jingles nicht mit anderer Musik überblenden!
                 if (file.StartsWith("msc_jgl"))
                 {
-                    CAudioManager.Instance.PlayAndFadeInDelayed( file, PlayType.ONESHOT, 0.750f, 0.750f);
+                    CAudioManager.Instance.PlayAndFadeInDelayed( file, PlayType.Once, 0.750f, 0.750f);
                     m_sCurrentMusic = file;
                 }
                 else if (file.Length > 0)
                 {
-                    CAudioManager.Instance.PlayAndFadeInDelayed(file, PlayType.LOOP, 0.750f, 0.750f); // Crossfade-Fn!!! dauert circa 0.75
+                    CAudioManager.Instance.PlayAndFadeInDelayed(file, PlayType.Loop, 0.750f, 0.750f); // Crossfade-Fn!!! dauert circa 0.75
                     m_sCurrentMusic = file;
                 }
                 else
@@ -179,7 +179,7 @@ namespace LanviVia
 				}
 				m_sCurrentMusic = null;
 			}
-			CAudioManager.Instance.Play( file, PlayType.ONESHOT);
+			CAudioManager.Instance.Play( file, PlayType.Once);
 			m_sCurrentMusic = file;
 			
 
@@ -200,7 +200,7 @@ namespace LanviVia
         {
             if (m_sHelpFile != null)
             {
-                CAudioManager.Instance.Play(m_sHelpFile, PlayType.ONESHOT);
+                CAudioManager.Instance.Play(m_sHelpFile, PlayType.Once);
             }
         }
         public bool IsHelpButtonSoundPlaying()
@@ -249,7 +249,7 @@ namespace LanviVia
             }
             if (m_sTakeFile != null)
             {
-                CAudioManager.Instance.Play(m_sTakeFile, PlayType.ONESHOT);
+                CAudioManager.Instance.Play(m_sTakeFile, PlayType.Once);
             }
         }
         public void StopTakeFile()
@@ -327,7 +327,7 @@ namespace LanviVia
                 if (sound.Length > 0)
                 {
                     m_sAtmoFiles[0] = sound;
-                    CAudioManager.Instance.PlayAndFadeInDelayed(m_sAtmoFiles[m_uiCurAtmo], PlayType.LOOP, 0.5f, 0.75f);
+                    CAudioManager.Instance.PlayAndFadeInDelayed(m_sAtmoFiles[m_uiCurAtmo], PlayType.Loop, 0.5f, 0.75f);
                 }
             }
 
@@ -375,7 +375,7 @@ namespace LanviVia
             }
             if (m_sAtmoFiles[m_uiCurAtmo] != null)
             {
-                CAudioManager.Instance.PlayAndFadeIn(m_sAtmoFiles[m_uiCurAtmo], PlayType.LOOP, 0.5f);
+                CAudioManager.Instance.PlayAndFadeIn(m_sAtmoFiles[m_uiCurAtmo], PlayType.Loop, 0.5f);
             }
         }
         /// <summary>
@@ -458,7 +458,7 @@ namespace LanviVia
                      {
                          // With ints, Random.RandomRange has an exclusive upper bound, so any
                          // index from 0 to menge-1 can be chosen.
-                         m_RandomContainer.Play( Random.RandomRange(0, menge), PlayType.DELAYED, 0f);
+                         m_RandomContainer.Play( Random.RandomRange(0, menge), PlayType.Once, 0f);
                      }
                  }
             }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using LanviVia;
-using GuiNgui;
 
 namespace LanviVia
 {
@@ -130,7 +129,7 @@ namespace LanviVia
 			base.OnStart();
 		}
 		
-		public override CLanviViaGUINGUI.CLogicResult OnRemove()
+		public override CLogicResult OnRemove()
 		{
 			CLogicResult res = base.OnRemove();
 			return res;

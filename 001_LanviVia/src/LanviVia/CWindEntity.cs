@@ -80,10 +80,10 @@ namespace LanviVia
 
 				if(!CAudioManager.Instance.IsPlaying(sfx))
 				{
-					CAudioManager.Instance.PlayAndFadeIn(sfx, PlayType.NO_LOOP, 0.25f);
+					CAudioManager.Instance.PlayAndFadeIn(sfx, PlayType.Once, 0.25f);
 				}else{
 					// fade
-					CAudioManager.Instance.Fade(sfx, 0.25f, FadeType.FADE_IN);
+					CAudioManager.Instance.Fade(sfx, 0.25f, FadeType.IN);
 				}
 			}
 		}

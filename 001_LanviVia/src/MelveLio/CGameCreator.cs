@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using LanviVia;
 using System.Runtime.CompilerServices;
-using PRG_Common;
 using UnityEngine.SceneManagement;
 
 
@@ -24,8 +23,8 @@ namespace MelveLio
     {
       CDralaviaDebug.LogError("START GAME CREATOR (In PlayMode: " + Application.isPlaying + ")");
 
-      LanviVia.CBaseDataHandler.RebuildData();
-      LanviVia.CBaseDataHandler[] objects = FindObjectsOfType<CBaseDataHandler>();
+      CBaseDataHandler.RebuildData();
+      CBaseDataHandler[] objects = FindObjectsOfType<CBaseDataHandler>();
       foreach(CBaseDataHandler handler in objects)
       {
         handler.OnStart();
@@ -78,7 +77,7 @@ namespace MelveLio
         trigger.NotifySystemHitGameCreator();
 
         if(CAudioManager.Instance != null)
-          CAudioManager.Instance.Play("sfx_sc_object_find",PlayType.SFX);
+          CAudioManager.Instance.Play("sfx_sc_object_find",PlayType.Once);
       }
 
       CScrollZoomCameraOrtho cam = null;

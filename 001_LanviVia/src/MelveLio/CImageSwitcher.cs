@@ -1,5 +1,4 @@
 using System;
-using PRG_CommonUnityExtensions;
 using UnityEngine;
 using Object=UnityEngine.Object;
 

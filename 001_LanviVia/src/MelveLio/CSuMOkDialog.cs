@@ -58,8 +58,8 @@ namespace MelveLio
 
 			// Fires on release: the button was pressed, the new state is not PRESS, and the
 			// pointer is still over it. Releasing elsewhere sends nothing.
-			if(_eState!=CStateObjects.EState.EState_PRESS &&
-			   _Button.m_eState==CStateObjects.EState.EState_PRESS &&
+			if(_eState!=CStateObjects.EState.STATE_PRESSED &&
+			   _Button.m_eState==CStateObjects.EState.STATE_PRESSED &&
 			   _Button.GetMouseOver()) {
 
 				if(m_OkButton!=null && m_OkButton==_Button) {

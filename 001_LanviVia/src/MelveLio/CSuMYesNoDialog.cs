@@ -106,7 +106,7 @@ namespace MelveLio
                     && (m_NoButton.SfxPress.Length > 0)
                     && (m_NoButton.SfxPress != "#NONE#"))
                     {
-                        CAudioManager.Instance.Play(m_NoButton.SfxPress, PlayType.e_Default);
+                        CAudioManager.Instance.Play(m_NoButton.SfxPress, PlayType.Once);
                     }
                 }
             }
@@ -120,8 +120,8 @@ namespace MelveLio
 
             // Fires on release: the new state is no longer PRESSED while the button was still
             // pressed and the pointer is still over it, so dragging off cancels the answer.
-            if ((_eState != CStateObjects.EState.PRESSED)
-            && (_Button.m_eState == CStateObjects.EState.PRESSED)
+            if ((_eState != CStateObjects.EState.STATE_PRESSED)
+            && (_Button.m_eState == CStateObjects.EState.STATE_PRESSED)
             && (_Button.GetMouseOver()))
             {
                 if ((m_YesButton != null) && (m_YesButton == _Button))

@@ -45,8 +45,7 @@ namespace Dralavia.IO
 			m_BufferLength = _DataLen;
 			
 			Position        = 0;
-			// Length is the whole array length, not _DataLen.
-			Length          = _Data.Length;
+			Length          = _DataLen;
 			
 			m_bResizable = false;	
 		}
@@ -91,9 +90,7 @@ namespace Dralavia.IO
 			    break;
 		
 			case SeekOrigin.End:
-			    // End is measured from m_BufferLength, which can be larger than the written Length
-			    // in a growable stream.
-			    Position = m_BufferLength + _Offset;
+			    Position = Length + _Offset;
 			    break;
 			}
 		}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class LookAtCameraYRotationOnly
+{
+	public Camera cameraToLookAt;
+}
