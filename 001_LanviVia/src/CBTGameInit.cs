@@ -91,6 +91,7 @@ public class CBTGameInit : MonoBehaviour
         }
 
 
+        CDralaviaMasterManager.Instance.AddManager<CDralaviaLogFileManager>("LogFileManager");
         CDralaviaMasterManager.Instance.AddManager<CInputManager>("InputManager");
         CDralaviaMasterManager.Instance.AddManager<CAudioManager>("AudioManager");
         CDralaviaMasterManager.Instance.AddManager<CGuiManager>("GuiManager");

@@ -6,8 +6,6 @@ namespace tk2dRuntime.TileMap
 	[System.Serializable]
 	public class Layer
 	{
-		public int width;
-		public int height;
 		public int divX;
 		public int divY;
 		public int numColumns;
@@ -16,8 +14,6 @@ namespace tk2dRuntime.TileMap
 
 		public Layer(int width, int height, int divX, int divY)
 		{
-			this.width = width;
-			this.height = height;
 			this.divX = divX;
 			this.divY = divY;
 			numColumns = (width + divX - 1) / divX;

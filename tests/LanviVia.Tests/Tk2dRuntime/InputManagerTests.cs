@@ -123,6 +123,30 @@ namespace Tk2dRuntimeTests
 		}
 
 		[Fact]
+		public void WithAScrollAreaOnlyADragStartedInsideItScrolls()
+		{
+			using (Tk2dWorld world = new Tk2dWorld())
+			{
+				world.StartFramework();
+				world.WriteScene("Scn_Scroll", GuiScenes.Screen("#NONE#", GuiScenes.Element("CGuiElement", "Area", 300, 0)));
+				UnityEngine.SceneManagement.SceneManager.LoadScene("Scn_Scroll", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+				EngineHost.Frames(2);
+				Input.EnableScrolling = true;
+				Input.ScrollGuiElement = GameObject.Find("GuiCam/Menu/Area").GetComponent<CGuiElement>();
+				Touches(T(0, 512, 384, 0, 0));
+
+				Pointer.MoveTo(GuiScenes.ScreenPos(0, 0));
+				Pointer.Button(true);
+				Assert.False(Input.ActivatedScrolling);
+				Pointer.Button(false);
+
+				Pointer.MoveTo(GuiScenes.ScreenPos(300, 0));
+				Pointer.Button(true);
+				Assert.True(Input.ActivatedScrolling);
+			}
+		}
+
+		[Fact]
 		public void TypedTextReachesKeyboardTextWithBackspaceAndWithoutLineEnds()
 		{
 			using (Tk2dWorld world = new Tk2dWorld())
