@@ -120,6 +120,7 @@ namespace LanviVia
             if (m_gameStateLogic != null)
             {
                 CLogicManager.Instance.RemoveLogic(m_gameStateLogic);
+                m_gameStateLogic = null;
             }
 
             CDralaviaDebug.LogError("SWITCH GAME STATE: " + aState);

@@ -69,7 +69,9 @@ namespace LanviVia
         // The label is loc text 1099 followed by the 1-based slot number, so index 0 shows the
         // text and 1.
         CMenuBaseLogic.ChangeText(m_SlotButtons[iBtIdx], string.Format("{0} {1}", CSingleton<CDralaviaLocaManager>.GetInstance().Get(1099), (iBtIdx + 1)), 10u);
+      }
 
+      {
         m_yesNoDialog = FindElement("Requester") as MelveLio.CSuMYesNoDialog;
         m_yesNoDialog.AddDralaviaEventListener(this);
         m_yesNoDialog.SetText(1201);

@@ -90,12 +90,11 @@ namespace LanviVia
         }
 
         /// <summary>
-        /// The guard checks the current index, not uiIdx. An out-of-range uiIdx is caught by
-        /// CSaveGameData.GetProfile, which returns a detached empty profile.
+        /// An out-of-range uiIdx gives profile 0.
         /// </summary>
         public CProfileData GetProfile(byte uiIdx)
         {
-            if (m_uiCurProfileIdx >= Const.eNUM_PROFILES)
+            if (uiIdx >= Const.eNUM_PROFILES)
             {
                 return GetProfile(0);
             }

@@ -23,15 +23,26 @@ namespace UnityEngine
 			}
 		}
 
-		static string ResourcesFolder { get { string a = AssetsFolder; return a == null ? null : Path.Combine(a, "Resources"); } }
+		// every Assets/Resources on the way up, nearest first: a test's own resources stand before the project's
+		static IEnumerable<string> ResourcesFolders
+		{
+			get
+			{
+				for (DirectoryInfo d = new DirectoryInfo(EngineHost.BaseDirectory); d != null; d = d.Parent)
+				{
+					string res = Path.Combine(d.FullName, "Assets", "Resources");
+					if (Directory.Exists(res)) yield return res;
+				}
+			}
+		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			string folder = ResourcesFolder;
-			if (folder == null || string.IsNullOrEmpty(path)) return null;
+			if (string.IsNullOrEmpty(path)) return null;
 			string rel = path.Replace('\\', '/').Trim('/');
+			foreach (string folder in ResourcesFolders)
 			foreach (string ext in s_Extensions)
 			{
 				string file = Path.Combine(folder, rel + ext);
@@ -68,10 +79,10 @@ namespace UnityEngine
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			List<Object> res = new List<Object>();
-			string folder = ResourcesFolder;
-			string dir = folder == null ? null : Path.Combine(folder, (path ?? "").Replace('\\', '/').Trim('/'));
-			if (dir != null && Directory.Exists(dir))
+			foreach (string folder in ResourcesFolders)
 			{
+				string dir = Path.Combine(folder, (path ?? "").Replace('\\', '/').Trim('/'));
+				if (!Directory.Exists(dir)) continue;
 				List<string> files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
 				files.Sort(StringComparer.Ordinal);
 				foreach (string f in files)
