@@ -244,12 +244,12 @@ public abstract class CWeightedSet<T> : IRandomProvider<T>
 public class CWeightedIntSet : CWeightedSet<int> {
 
 	/// <summary>
-	/// Round-trips through ToString and Parse; this works only if ToString produces the
-	/// "value@weight;" format. Duplicate copies the pairs directly.
+	/// Copies the pairs as Duplicate does; the round trip through ToString and Parse failed, as
+	/// ToString does not give the "value@weight;" format.
 	/// </summary>
 	public CWeightedIntSet Clone()
 	{
-		return Parse( ToString() );	
+		return Duplicate();	
 	}
 
 	public CWeightedIntSet Duplicate()
@@ -305,7 +305,7 @@ public class CWeightedFloatSet : CWeightedSet<float> {
 
 	public CWeightedFloatSet Clone()
 	{
-		return Parse( ToString() );
+		return Duplicate();
 	}
 	
 	public CWeightedFloatSet Duplicate()
