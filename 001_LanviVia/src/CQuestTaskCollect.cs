@@ -64,7 +64,7 @@ public class CQuestTaskCollect : CQuestTaskBase
 	public override void OnLocationChanged(string _newLocation)
 	{
 		base.OnLocationChanged(_newLocation);
-		// The location sound plays at most once per task instance; once it has played, later
+		// The location sound plays at most once per task start; once it has played, later
 		// location changes still skip straight past the dialog check below as well.
 		if ( m_bLocationSndPlayed == true ) {
 			return;
@@ -468,6 +468,9 @@ public class CQuestTaskCollect : CQuestTaskBase
 
 		m_bLocalFinished = false;
 		m_bLocalSoundFinished = false;
+		m_bLocationSndPlayed = m_bLocationDlgPlayed = m_bLocationDlgFinished = false;
+		m_fFinishDelay = 0.5f;
+		m_iTraceSubDialogDoneIdx = -1;
 		
 		// Falls back to this random container name when no finish feedback is set.
 		string finishSoundName = "WimmelFeedbackFinish_JPB";

@@ -226,7 +226,6 @@ public class CInputHelper
                         if (IsFirstInputEmpty())
                         {
                             //Touch ist beendet
-                            m_vInitialCursorMovePos = Input.mousePosition;
 
                             // when it is just a touch - initiate the hit
                             if (m_fCurClickDelay > 0 &&
@@ -234,6 +233,7 @@ public class CInputHelper
                             {
                                 TraceClick();
                             }
+                            m_vInitialCursorMovePos = Input.mousePosition;
 
                             if (m_cursor != null)
                             {
@@ -323,7 +323,7 @@ public class CInputHelper
         {
             // If the finger ended more than 10 px from where it started (squared distance 100),
             // the touch counts as a drag and nothing is hit.
-            if ((GetInputPosition() - m_vInitialCursorMovePos).sqrMagnitude > 100f)
+            if ((Input.mousePosition - m_vInitialCursorMovePos).sqrMagnitude > 100f)
             {
                 return; // radius was missed - this is a move action - do nothing
             }
