@@ -59,6 +59,11 @@ public class CGuiElement : MonoBehaviour
 		}
 		set
 		{
+			// As RenderActive: enabling an enabled element leaves the elements below as they are.
+			if (value && m_bEnabled)
+			{
+				return;
+			}
 			m_bEnabled = value;
 			foreach (CGuiElement child in GetChildElements())
 			{
@@ -78,6 +83,12 @@ public class CGuiElement : MonoBehaviour
 		}
 		set
 		{
+			// Showing a shown element leaves the elements below as they are: the minigame logic
+			// shows its HUD every frame while the HUD hides single buttons and icons.
+			if (value && m_bRenderActive)
+			{
+				return;
+			}
 			m_bRenderActive = value;
 			SetRenderersEnabled(transform, value);
 		}
