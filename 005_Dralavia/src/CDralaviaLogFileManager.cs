@@ -22,8 +22,12 @@ public class CDralaviaLogFileManager : CDralaviaManagerBase
     protected internal override void OnRemoveManager()
     {
         CDralaviaDebug.RemoveLogEvent(Log);
-        // Closing the stream ends file writes; the writer itself is not used after this.
-        m_FileStream.Close();
+        // Closing the stream ends file writes; a manager's finalizer may still log on its own
+        // thread, so closing and writing take turns and a closed stream takes no more lines.
+        lock (m_StreamWriter)
+        {
+            m_FileStream.Close();
+        }
     }
 
 	protected internal override void OnUpdateManager (float aTimeElapsed)
@@ -45,8 +49,13 @@ public class CDralaviaLogFileManager : CDralaviaManagerBase
             text = "null";
         }
 
-        m_StreamWriter.WriteLine(text);
-        // Flushed per line so the file holds everything logged before a crash.
-        m_StreamWriter.Flush();
+        lock (m_StreamWriter)
+        {
+            if (!m_FileStream.CanWrite)
+                return;
+            m_StreamWriter.WriteLine(text);
+            // Flushed per line so the file holds everything logged before a crash.
+            m_StreamWriter.Flush();
+        }
     }
 }

@@ -53,9 +53,9 @@ namespace LanviVia
             {
                 (c.positiv ? inactiveCleanClothes : inactiveDirtyClothes).Add(c);
             }
-            // After this trim, Capacity equals the full pool size. OnUpdate uses Count == Capacity
-            // to mean "no clean item is out" and TrimExcess must stay here.
-            inactiveCleanClothes.TrimExcess();
+            // Capacity becomes the full pool size. OnUpdate uses Count == Capacity to mean "no
+            // clean item is out".
+            inactiveCleanClothes.Capacity = inactiveCleanClothes.Count;
 
             activeClothes = new List<List<CCloth>>();
             // The list capacities are the per-lane limits of items on screen; OnUpdate checks

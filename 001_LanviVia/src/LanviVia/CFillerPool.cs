@@ -51,9 +51,9 @@ namespace LanviVia
                 GenerateFiller();
             }
 
-            // With ints, the upper bound of Random.Range is exclusive. Count-1 therefore never
-            // picks the last inactive filler, except when Count is 1, since Range(0,0) returns 0.
-            GameObject filler = inactiveFiller[UnityEngine.Random.Range(0, inactiveFiller.Count - 1)];
+            // With ints, the upper bound of Random.Range is exclusive, so every inactive filler can
+            // be picked.
+            GameObject filler = inactiveFiller[UnityEngine.Random.Range(0, inactiveFiller.Count)];
             // Removal is by instance id, so duplicate entries of the same object, which FreeAll
             // can add, are all removed.
             inactiveFiller.RemoveAll(go => go.GetInstanceID() == filler.GetInstanceID());
@@ -67,7 +67,8 @@ namespace LanviVia
         private void GenerateFiller()
         {
             GameObject newFiller = (GameObject)GameObject.Instantiate(m_goFillersPrefab[UnityEngine.Random.Range(0, m_goFillersPrefab.Count)]);
-            newFiller.GetComponentInChildren<CFiller>().Pool = this;
+            // The clone of a deactivated template is inactive, so inactive children are searched too.
+            newFiller.GetComponentsInChildren<CFiller>(true)[0].Pool = this;
             inactiveFiller.Add(newFiller);
         }
 

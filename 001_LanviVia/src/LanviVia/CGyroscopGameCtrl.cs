@@ -24,10 +24,7 @@ namespace LanviVia
         public float m_fDriveSpeed = 40.0f;
         public float m_fSteerFactor = 1.0f;
         public float GetSteerFactor { get { return m_fSteerFactor; } }
-        /// <summary>
-        /// Returns the drive time, not m_fDriveSpeed, despite the name.
-        /// </summary>
-        public float GetDriveSpeed { get { return m_fUseDriveTime; } }
+        public float GetDriveSpeed { get { return m_fDriveSpeed; } }
 
         public CDriverEntity m_DriverEntity = null;
         public CGroundTerrain m_GroundTerrain = null;

@@ -184,6 +184,11 @@ namespace LanviVia
 
         public override void OnGuiButtonReleased(CGuiButton _Button, string _EventIdentifier)
         {
+            // A normal restart clears help before the base handler restarts the round.
+            if (_EventIdentifier.Equals("RESTART"))
+            {
+                m_bHelpActive = false;
+            }
             base.OnGuiButtonReleased(_Button, _EventIdentifier);
 
             if ((this.GetMinigameState() == eMINIGAME_STATE.MG_PLAY) && _EventIdentifier == "shirt")
@@ -221,11 +226,6 @@ namespace LanviVia
 
                 CGuiLogicBase.SetButtonEnabled(m_pBtnHelp, false);
                 m_pBtnHelp.RenderActive = false;
-            }
-            else if(_EventIdentifier.Equals("RESTART"))
-            {
-                // A normal restart clears help, so the next round starts without it.
-                m_bHelpActive = false;
             }
 
         }

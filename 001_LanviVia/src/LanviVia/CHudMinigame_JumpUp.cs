@@ -192,6 +192,9 @@ internal class CHudMinigame_JumpUp : CGuiHudMinigameBase
 
     public override void OnGuiButtonReleased(CGuiButton _Button, string _EventIdentifier)
 	{
+        // RESTART clears help before the base restarts the round, whose MG_INIT reads the flag.
+        if(_EventIdentifier.Equals("RESTART"))
+            m_bHelpActive = false;
         base.OnGuiButtonReleased(_Button, _EventIdentifier);
 		if(_EventIdentifier.Equals("HELP"))
 		{
@@ -201,9 +204,6 @@ internal class CHudMinigame_JumpUp : CGuiHudMinigameBase
 			Restart(false);
             CGuiLogicBase.SetButtonEnabled(m_pBtnHelp, false);
             m_pBtnHelp.RenderActive = false;
-        } else if(_EventIdentifier.Equals("RESTART"))
-        {
-            m_bHelpActive = false;
         }
     }
 	

@@ -240,7 +240,7 @@ namespace LanviVia
 					//    ! no else! 
 					if ((m_DropSlot == null) || (m_DropSlot == m_StartDragSlot))
 					{
-						// With no partner, the piece's destination is set to where it was let go,
+						// With no partner, the piece is sent back to its own slot's position,
 						// and MODE_MOVE waits for it to settle.
 						m_StartDragSlot.SetDstPosition(m_StartDragSlot.gameObject.transform.position);
 						m_eMode	= eMODE.MODE_MOVE;
@@ -487,8 +487,8 @@ namespace LanviVia
 
 		/// <summary>
 		/// Help fixes one thing per use. It first turns the first wrongly rotated slot to its
-		/// correct rotation. Only when all rotations are right does it move the missing piece into
-		/// the first slot that lacks its correct piece, by swapping with the slot that holds it.
+		/// correct rotation. Only when all rotations are right does it move the piece lying in the
+		/// first slot that lacks its correct piece to that piece's own slot, swapping the two.
 		/// </summary>
 		private void UseHelp()
 		{

@@ -447,20 +447,26 @@ namespace LanviVia
 		}
 
 		/// <summary>
-		/// Marks both hint cells. Passing false also clears every cell's hint flag, and it expects
-		/// a full board.
+		/// Marks both hint cells. Passing false instead clears every cell's hint flag; holes are
+		/// skipped, since the time can run out while the board refills.
 		/// </summary>
 		public void SetHint(CHudMinigame_Match3.Swap hint, bool b)
 		{
-			m_field[hint.x1, hint.y1].isHinting = b;
-			m_field[hint.x2, hint.y2].isHinting = b;
-			if(!b)
+			if(b)
+			{
+				m_field[hint.x1, hint.y1].isHinting = b;
+				m_field[hint.x2, hint.y2].isHinting = b;
+			}
+			else
 			{
 				for (var x = 0; x < m_iSize; x++)
 				{
 					for(var y = 0; y < m_iSize; y++)
 					{
-						m_field[x, y].isHinting = false;
+						if (m_field[x, y] != null)
+						{
+							m_field[x, y].isHinting = false;
+						}
 					}
 				}
 			}

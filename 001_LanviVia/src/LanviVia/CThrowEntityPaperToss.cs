@@ -525,9 +525,8 @@ namespace LanviVia
             {
                 if (fMag < m_fMinInvalidDiff)
                 {
-                    // The offset was just zeroed above, so this normalizes a zero vector and the
-                    // offset stays zero.
-                    m_vThrowClippingAvoidOffset.Normalize();
+                    // A near miss is pushed away from the target so it lands clearly beside it.
+                    m_vThrowClippingAvoidOffset = vResultDiff.normalized;
                     m_vThrowClippingAvoidOffset *= -m_fMinInvalidDiff;
                 }
                 else

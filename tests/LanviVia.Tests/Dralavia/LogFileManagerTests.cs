@@ -16,12 +16,14 @@ namespace DralaviaTests
 			EngineHost.PersistentDataPath = folder;
 			try
 			{
-				CDralaviaMasterManager.Instance.AddManager<CDralaviaLogFileManager>("LogFileManager");
+				CDralaviaLogFileManager manager = CDralaviaMasterManager.Instance.AddManager<CDralaviaLogFileManager>("LogFileManager");
 				CDralaviaDebug.Log("hello", CDralaviaLogType.GUI);
 				CDralaviaDebug.LogWarning("careful");
 				CDralaviaDebug.Log("unprinted", CDralaviaLogType.INPUT);
 				CDralaviaMasterManager.Instance.RemoveManager("LogFileManager");
 				CDralaviaDebug.LogError("after");
+				// a finalizer's message that was under way while the manager closed its file is dropped
+				manager.Log("late", CDralaviaLogType.Memory, CDralaviaLogLevel.Debug);
 
 				string[] files = Directory.GetFiles(folder, "log-*.txt");
 				Assert.Single(files);

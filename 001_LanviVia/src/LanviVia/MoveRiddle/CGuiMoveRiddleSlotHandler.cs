@@ -188,8 +188,6 @@ namespace LanviVia.MoveRiddle {
                 return null;
             }
 
-            // GetIdx returns m_Slots.Length, not -1, for an unknown slot; GetSlot then yields null
-            // for the right and lower checks.
             int slotIdx = GetIdx(slot);
             
             if (slotIdx == -1) {
@@ -240,10 +238,7 @@ namespace LanviVia.MoveRiddle {
 
             foreach (CGuiMoveRiddleSlot slot in m_Slots) {
                 if (slot != null && slot.IsEmpty) {
-                    // The converted point is written back to vPos, so a second empty slot would
-                    // convert an already screen-space point again.
-                    vPos = GetScreen().GetComponent<Camera>().WorldToScreenPoint(vPos);
-                    if (slot.HitTest(vPos)) {
+                    if (slot.HitTest(GetScreen().GetComponent<Camera>().WorldToScreenPoint(vPos))) {
                         return slot;
                     }
                 }
@@ -313,8 +308,7 @@ namespace LanviVia.MoveRiddle {
                 idx++;
             }
 
-            // Returns the array length rather than -1 when the slot is not found.
-            return idx;
+            return -1;
         }
     }
 }
