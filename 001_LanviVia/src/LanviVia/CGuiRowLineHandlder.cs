@@ -37,7 +37,11 @@ namespace LanviVia {
 // (It should be possible to setup it in the scene, but it's harder)
 
 [AddComponentMenu("Minigames/SplitObjects/RowLineHandler")]
-public class CGuiRowLineHandlder : MonoBehaviour {
+public class CGuiRowLineHandlder : CGuiWallLineHandlder {
+}
+
+// The walls' common part: the row walls above and the column walls (CGuiColLineHandlder).
+public abstract class CGuiWallLineHandlder : MonoBehaviour {
 	/* member vars */
 	public CGuiElement[] m_LineElements;
 	

@@ -35,14 +35,32 @@ namespace GameTests
 		}
 
 		/// <summary>
-		/// _bBoot false leaves the engine fresh and empty, for tests that start elsewhere or write
-		/// resources or saved data first (then call Boot).
+		/// The scene folder of this run, kept across Restart.
 		/// </summary>
-		public GameWorld(bool _bBoot = true)
+		public readonly string Scenes = ScenesFolder;
+
+		/// <summary>
+		/// _bBoot false leaves the engine fresh and empty, for tests that start elsewhere or write
+		/// resources or saved data first (then call Boot). _Variant names a subfolder of Scenes/
+		/// whose scene files stand over the shared ones in this run (other story content).
+		/// </summary>
+		public GameWorld(bool _bBoot = true, string _Variant = null)
 		{
 			foreach (string assets in FindAssets())
 			{
 				CopyFolder(assets, Path.Combine(Root, "Assets"));
+			}
+			if (_Variant != null)
+			{
+				Scenes = Path.Combine(Root, "Scenes");
+				Directory.CreateDirectory(Scenes);
+				foreach (string dir in new[] { ScenesFolder, Path.Combine(ScenesFolder, _Variant) })
+				{
+					foreach (string file in Directory.GetFiles(dir))
+					{
+						File.Copy(file, Path.Combine(Scenes, Path.GetFileName(file)), true);
+					}
+				}
 			}
 			Directory.CreateDirectory(Path.Combine(Root, "data"));
 			Fresh();
@@ -94,7 +112,7 @@ namespace GameTests
 			ResetStatics();
 			EngineHost.BaseDirectory = Root;
 			EngineHost.PersistentDataPath = Path.Combine(Root, "data");
-			EngineHost.ScenesFolder = ScenesFolder;
+			EngineHost.ScenesFolder = Scenes;
 			EngineHost.LogSink = (_Level, _Message) => Log.Add(_Level + ": " + _Message);
 			CDralaviaDebug.RemoveLogEvent(GameLog);
 			CDralaviaDebug.AddLogEvent(GameLog);

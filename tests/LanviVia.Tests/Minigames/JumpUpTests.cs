@@ -15,7 +15,6 @@ namespace MinigameTests
 		static MinigameWorld Start(int _Id, bool _bFromMenu = false)
 		{
 			MinigameWorld mg = new MinigameWorld(_Id, _bFromMenu, false);
-			mg.Hud.GuiScreens[0].GetComponent<Camera>().cullingMask = ~(1 << 8);
 			Jumper = GameObject.Find("Jumper").transform;
 			Cam = GameObject.Find("cam_mg").transform;
 			mg.StartPlay();

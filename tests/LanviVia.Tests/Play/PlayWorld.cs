@@ -13,8 +13,7 @@ namespace GameTests
 	/// </summary>
 	public class PlayWorld : IDisposable
 	{
-		public readonly GameWorld World = new GameWorld(false);
-		readonly string m_Scenes = Path.Combine(Path.GetTempPath(), "lanvivia-play-" + Guid.NewGuid().ToString("N"));
+		public readonly GameWorld World = new GameWorld(false, "Play");
 
 		/// <summary>
 		/// _EditStartup changes the text of the StartupScene description before the boot;
@@ -22,20 +21,11 @@ namespace GameTests
 		/// </summary>
 		public PlayWorld(Func<string, string> _EditStartup = null, Action<GameWorld> _BeforeBoot = null)
 		{
-			Directory.CreateDirectory(m_Scenes);
-			foreach (string dir in new[] { GameWorld.ScenesFolder, Path.Combine(GameWorld.ScenesFolder, "Play") })
-			{
-				foreach (string file in Directory.GetFiles(dir))
-				{
-					File.Copy(file, Path.Combine(m_Scenes, Path.GetFileName(file)), true);
-				}
-			}
 			if (_EditStartup != null)
 			{
-				string startup = Path.Combine(m_Scenes, "StartupScene.json");
+				string startup = Path.Combine(World.Scenes, "StartupScene.json");
 				File.WriteAllText(startup, _EditStartup(File.ReadAllText(startup)));
 			}
-			EngineHost.ScenesFolder = m_Scenes;
 			if (_BeforeBoot != null)
 			{
 				_BeforeBoot(World);
@@ -48,9 +38,7 @@ namespace GameTests
 		/// </summary>
 		public void Restart()
 		{
-			typeof(GameWorld).GetMethod("Fresh", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(World, null);
-			EngineHost.ScenesFolder = m_Scenes;
-			World.Boot();
+			World.Restart();
 		}
 
 		public static CQuestController Quests { get { return CQuestController.Instance; } }
@@ -158,8 +146,6 @@ namespace GameTests
 		public void Dispose()
 		{
 			World.Dispose();
-			EngineHost.ScenesFolder = GameWorld.ScenesFolder;
-			Directory.Delete(m_Scenes, true);
 		}
 	}
 }

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Reflection;
 using LanviVia;
 using UnityEngine;
 
@@ -12,29 +10,14 @@ namespace GameTests.Story
 	/// </summary>
 	public class StoryWorld : IDisposable
 	{
-		public readonly GameWorld World = new GameWorld(false);
-		readonly string m_Scenes = Path.Combine(Path.GetTempPath(), "lanvivia-story-" + Guid.NewGuid().ToString("N"));
+		public readonly GameWorld World = new GameWorld(false, "Story");
 
 		public StoryWorld(Action<GameWorld> _BeforeBoot = null)
 		{
-			Directory.CreateDirectory(m_Scenes);
-			foreach (string dir in new[] { GameWorld.ScenesFolder, Path.Combine(GameWorld.ScenesFolder, "Story") })
-			{
-				foreach (string file in Directory.GetFiles(dir))
-				{
-					File.Copy(file, Path.Combine(m_Scenes, Path.GetFileName(file)), true);
-				}
-			}
 			if (_BeforeBoot != null)
 			{
 				_BeforeBoot(World);
 			}
-			Boot();
-		}
-
-		void Boot()
-		{
-			EngineHost.ScenesFolder = m_Scenes;
 			World.Boot();
 		}
 
@@ -43,8 +26,7 @@ namespace GameTests.Story
 		/// </summary>
 		public void Restart()
 		{
-			typeof(GameWorld).GetMethod("Fresh", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(World, null);
-			Boot();
+			World.Restart();
 		}
 
 		public static CGameManager Game { get { return CGameManager.Instance; } }
@@ -101,7 +83,6 @@ namespace GameTests.Story
 		public void Dispose()
 		{
 			World.Dispose();
-			Directory.Delete(m_Scenes, true);
 		}
 	}
 }
