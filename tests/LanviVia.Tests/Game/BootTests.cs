@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using LanviVia;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -18,18 +21,16 @@ namespace GameTests
 				Assert.NotNull(CBaseDataHandler.GetDataObjectByUIDOrNull<CQuestData>(100));
 				Assert.NotNull(CBaseDataHandler.GetDataObjectByUIDOrNull<CQuestTaskDelay>(101));
 
-				CDralaviaMasterManager master = CDralaviaMasterManager.Instance;
-				Assert.NotNull(master.Get<CInputManager>());
-				Assert.NotNull(master.Get<CGuiManager>());
-				Assert.NotNull(master.Get<CLogicManager>());
-				Assert.NotNull(master.Get<CSoundManager>());
-				Assert.NotNull(master.Get<CPersistenceManager>());
-				Assert.NotNull(master.Get<CLocationManager>());
-				Assert.NotNull(master.Get<CTriggerManager>());
-				Assert.NotNull(master.Get<CGameManager>());
+				// the ten managers, in the order they were added
+				List<CDralaviaManagerBase> managers = (List<CDralaviaManagerBase>)typeof(CDralaviaMasterManager)
+					.GetField("m_Managers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CDralaviaMasterManager.Instance);
+				Assert.Equal(new[] { typeof(CDralaviaLogFileManager), typeof(CInputManager), typeof(CAudioManager), typeof(CGuiManager),
+					typeof(CLogicManager), typeof(CSoundManager), typeof(CPersistenceManager), typeof(CLocationManager),
+					typeof(CTriggerManager), typeof(CGameManager) }, managers.Select(_M => _M.GetType()));
 				Assert.Single(Directory.GetFiles(Path.Combine(world.Root, "data"), "log-*.txt"));
 				Assert.Equal(CBTConstants.DEFAULT_MUSIC_VOLUME, CAudioManager.Instance.GetCategoryVolume(AudioCategory.Music));
 				Assert.Equal(CBTConstants.DEFAULT_SFX_VOLUME, CAudioManager.Instance.GetCategoryVolume(AudioCategory.SoundEffects));
+				Assert.Equal(CBTConstants.DEFAULT_SPEECH_VOLUME, CAudioManager.Instance.GetCategoryVolume(AudioCategory.Speech));
 				Assert.Equal(EGameState.CREATEMENU, CGameManager.Instance.getCurrentState());
 				Assert.True(world.IsRunning("Scn_GuiTitle"));
 				Assert.Equal("sfx_me_button_fwrd", CGuiButton.SfxPressDefault);
