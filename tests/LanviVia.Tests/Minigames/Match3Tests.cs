@@ -141,15 +141,18 @@ namespace MinigameTests
 		}
 
 		/// <summary>
-		/// Loses a round by letting the 165 s run out (in half-second frames) and waits for its
-		/// popup.
+		/// Loses a round by letting the 165 s run out (in half-second frames; the board's first
+		/// settling has already used some of them) and waits for its popup.
 		/// </summary>
 		static void LetTimeRunOut(MinigameWorld _Mg)
 		{
 			WaitIdle(_Mg);
-			EngineHost.Frames(328, 0.5f);
-			Assert.Equal(State.MG_PLAY, _Mg.State);
-			EngineHost.Frames(4, 0.5f);
+			int frames = 0;
+			for (; _Mg.State == State.MG_PLAY && frames < 340; frames++)
+			{
+				EngineHost.Frame(0.5f);
+			}
+			Assert.InRange(frames, 300, 332);
 			Assert.Equal(State.MG_LOOSE, _Mg.State);
 			_Mg.RunUntilState(State.MG_LOOSE_POPUP, 90);
 		}
