@@ -38,7 +38,6 @@ public class CCamera2D : MonoBehaviour
 	public float OrthoSize
 	{
 		get { return m_Camera.orthographicSize; }
-		set { m_Camera.orthographicSize = value; }
 	}
 
 	/// <summary>

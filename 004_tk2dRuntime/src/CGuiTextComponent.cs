@@ -13,10 +13,6 @@ public class CGuiTextComponent : CGuiTextBox
 
 	public int LocaId
 	{
-		get
-		{
-			return m_iLocaId;
-		}
 		set
 		{
 			m_iLocaId = value;

@@ -15,7 +15,6 @@ public class CDralaviaLocaBinaryIO : CSingleton<CDralaviaLocaBinaryIO>, IDralavi
 	/// </summary>
 	public static string DataPath
 	{
-		get { return _DataPath; }
 		set { _DataPath = value; }
 	}
 

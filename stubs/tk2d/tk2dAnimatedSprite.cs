@@ -9,6 +9,5 @@ public class tk2dAnimatedSprite : tk2dSprite
 	public bool Playing
 	{
 		get { return playing; }
-		set { playing = value; }
 	}
 }

@@ -48,10 +48,6 @@ public class tk2dTileMap : MonoBehaviour
 			}
 			return m_SpriteDefinitionRemapping;
 		}
-		set
-		{
-			m_SpriteDefinitionRemapping = value;
-		}
 	}
 
 	/// <summary>

@@ -15,10 +15,6 @@ namespace LanviVia
 		private CWindEntity[] m_WindEntities;
 		private CGuiLampDisplay m_LampDisplay;
 
-		public CHudMinigame_PaperToss() : base()
-		{
-		}
-
 		public override void OnStartChild()
 		{
 			base.OnStartChild();

@@ -109,7 +109,6 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public Vector2 offset { get; set; }
-		public bool isTrigger { get; set; }
 		public Bounds bounds { get { return WorldBounds(); } }
 
 		internal bool Live { get { return enabled && gameObject.activeInHierarchy; } }

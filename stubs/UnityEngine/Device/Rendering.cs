@@ -159,8 +159,6 @@ namespace UnityEngine
 			m_Normals = n;
 		}
 
-		public void Optimize() { }
-
 		// the arrays are never changed in place, so a copy may share them
 		internal Mesh Copy()
 		{
