@@ -11,11 +11,6 @@ namespace GameTests.Story
 {
 	public class LocationTests
 	{
-		static bool Loaded(string _Scene)
-		{
-			return SceneManager.GetSceneByName(_Scene).isLoaded;
-		}
-
 		[Fact]
 		public void ALocationInTheSameSceneFileIsEnteredAtOnceAnotherFileIsLoadedFirst()
 		{

@@ -9,11 +9,6 @@ namespace GameTests.Story
 {
 	public class StoryTests
 	{
-		static bool Loaded(string _Scene)
-		{
-			return SceneManager.GetSceneByName(_Scene).isLoaded;
-		}
-
 		[Fact]
 		public void ANewGameStartsTheFirstQuestInItsSceneAndChainsItsImmediateTasksInOneFrame()
 		{

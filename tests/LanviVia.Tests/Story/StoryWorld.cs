@@ -29,6 +29,11 @@ namespace GameTests.Story
 			World.Restart();
 		}
 
+		public static bool Loaded(string _Scene)
+		{
+			return UnityEngine.SceneManagement.SceneManager.GetSceneByName(_Scene).isLoaded;
+		}
+
 		public static CGameManager Game { get { return CGameManager.Instance; } }
 		public static CQuestController Quests { get { return CQuestController.Instance; } }
 		public static CLocationManager Locations { get { return CLocationManager.Instance; } }
