@@ -1,9 +1,11 @@
 // The host's part of the start. Unity would start the first scene (CSuMPreStartup, whose permission and
 // licence-keyed expansion gate stays in force); runs begin behind it, at StartupScene, whose CBTGameInit
-// boots the game. This program loads SCENES/StartupScene.json, runs the engine stand-in's frame loop and
-// feeds the device from standard input, one command a line:
-//   frames N | mouse X Y | down | up | click X Y | key NAME | quit
+// boots the game, unless another first scene is named. This program loads SCENES/FIRST.json, runs the engine
+// stand-in's frame loop and feeds the device from standard input, one command a line:
+//   frames N | mouse X Y | down | up | click X Y | key NAME | touch X Y [X2 Y2] | lift | tap X Y
+//   | tilt X Y Z | wheel D | pause | resume | quit
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,12 +18,18 @@ public static class Program
 	{
 		if (args.Length < 1)
 		{
-			Console.Error.WriteLine("usage: Example SCENES [FRAMES]");
+			Console.Error.WriteLine("usage: Example SCENES [FRAMES] [FIRST]");
 			return 2;
 		}
 		EngineHost.ScenesFolder = args[0];
-		int iFirstFrames = args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) : 90;
-		SceneManager.LoadScene("StartupScene");
+		int iFirstFrames = 90, iFrames;
+		string strFirstScene = "StartupScene";
+		for (int i = 1; i < args.Length; i++)
+		{
+			if (int.TryParse(args[i], NumberStyles.Integer, CultureInfo.InvariantCulture, out iFrames)) iFirstFrames = iFrames;
+			else strFirstScene = args[i];
+		}
+		SceneManager.LoadScene(strFirstScene);
 		Run(iFirstFrames);
 		string strLine;
 		while (!EngineHost.QuitRequested && (strLine = Console.ReadLine()) != null)
@@ -50,6 +58,20 @@ public static class Program
 					InputDevice.SetKey(eKey, false);
 					Run(1);
 					break;
+				case "touch": Fingers(parts); Run(1); break;
+				case "lift": Lift(); Run(1); break;
+				case "tap":
+					InputDevice.MousePosition = Point(parts);
+					Run(1);
+					Fingers(parts);
+					Run(1);
+					Lift();
+					Run(1);
+					break;
+				case "tilt": InputDevice.Acceleration = new Vector3(F(parts, 1), F(parts, 2), F(parts, 3)); Run(1); break;
+				case "wheel": InputDevice.MouseScrollDelta = new Vector2(0f, F(parts, 1)); Run(1); break;
+				case "pause": EngineHost.Pause(true); Run(1); break;
+				case "resume": EngineHost.Pause(false); Run(1); break;
 				case "quit": EngineHost.Quit(); break;
 				default: Console.Error.WriteLine("unknown command: " + strLine); break;
 			}
@@ -57,9 +79,36 @@ public static class Program
 		return 0;
 	}
 
+	static float F(string[] parts, int i)
+	{
+		return float.Parse(parts[i], CultureInfo.InvariantCulture);
+	}
+
 	static Vector3 Point(string[] parts)
 	{
-		return new Vector3(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture), 0f);
+		return new Vector3(F(parts, 1), F(parts, 2), 0f);
+	}
+
+	// fingers down at the points, or moved there when already down; as on the phone the engine also
+	// reports the first finger as the mouse
+	static void Fingers(string[] parts)
+	{
+		List<Touch> touches = InputDevice.Touches;
+		for (int i = 0; 2 * i + 2 < parts.Length; i++)
+		{
+			Vector2 p = new Vector2(F(parts, 2 * i + 1), F(parts, 2 * i + 2));
+			if (i < touches.Count) touches[i] = new Touch { position = p, deltaPosition = p - touches[i].position, phase = TouchPhase.Moved };
+			else touches.Add(new Touch { position = p, tapCount = 1, phase = TouchPhase.Began });
+		}
+		InputDevice.MousePosition = touches[0].position;
+		InputDevice.SetMouseButton(0, true);
+	}
+
+	static void Lift()
+	{
+		List<Touch> touches = InputDevice.Touches;
+		for (int i = 0; i < touches.Count; i++) touches[i] = new Touch { position = touches[i].position, phase = TouchPhase.Ended };
+		InputDevice.SetMouseButton(0, false);
 	}
 
 	static void Run(int iFrames)

@@ -262,10 +262,13 @@ public class CGuiHUDPause : CGuiLogicBase, IDralaviaEventListener
 					m_Requester.Hide();
 					break;
 				case REQUEST_MODE.REQUEST_RESTART:
-					// Restart is delegated to the minigame set in the params; without one only a
-					// log is written, but the pause still closes.
+					// Restart is delegated to the minigame set in the params, whose pause ends here;
+					// without one only a log is written, but the pause still closes.
 					if( m_Params.m_eCallback != null )
+					{
+						m_Params.m_eCallback.EndPause();
 						m_Params.m_eCallback.Restart( false );
+					}
 					else
 						CDralaviaDebug.Log("Cant Restart, while Callback Logic not set");
 					m_eAction = eACTION.eACTION_CONTINUE;

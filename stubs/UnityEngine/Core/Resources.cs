@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Resources, read from Assets/Resources/ found by walking up from the program's folder.
+// Stand-in for the Unity engine: Resources, read from Assets/Resources/ found by walking up from the program's folder and from the scene folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,15 +23,21 @@ namespace UnityEngine
 			}
 		}
 
-		// every Assets/Resources on the way up, nearest first: a test's own resources stand before the project's
+		// every Assets/Resources on the way up from the program's folder, then from the scene folder (a run's own
+		// prefabs come with its scenes), nearest first, each once
 		static IEnumerable<string> ResourcesFolders
 		{
 			get
 			{
-				for (DirectoryInfo d = new DirectoryInfo(EngineHost.BaseDirectory); d != null; d = d.Parent)
+				HashSet<string> seen = new HashSet<string>();
+				foreach (string start in new[] { EngineHost.BaseDirectory, EngineHost.ScenesFolder })
 				{
-					string res = Path.Combine(d.FullName, "Assets", "Resources");
-					if (Directory.Exists(res)) yield return res;
+					if (string.IsNullOrEmpty(start)) continue;
+					for (DirectoryInfo d = new DirectoryInfo(Path.GetFullPath(start)); d != null; d = d.Parent)
+					{
+						string res = Path.Combine(d.FullName, "Assets", "Resources");
+						if (Directory.Exists(res) && seen.Add(res)) yield return res;
+					}
 				}
 			}
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: serialized fields, the object/scene description loader (JSON) and Instantiate's deep copy.
+// Stand-in for the Unity engine: serialized fields, the object/scene description loader (JSON, with plain materials) and Instantiate's deep copy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -236,6 +236,13 @@ namespace UnityEngine
 			if (t == typeof(Color32))
 				return new Color32((byte)F(v, 0), (byte)F(v, 1), (byte)F(v, 2), v.GetArrayLength() >= 4 ? (byte)F(v, 3) : (byte)255);
 			if (t == typeof(Rect)) return new Rect(F(v, 0), F(v, 1), F(v, 2), F(v, 3));
+			if (t == typeof(Material) && v.ValueKind == JsonValueKind.Object)
+			{
+				// a plain material, as a scene holds a material asset: {"name":…, "color":[r,g,b,a], …}
+				Material m = new Material((Shader)null);
+				foreach (JsonProperty p in v.EnumerateObject()) SetMember(m, p.Name, p.Value, ctx);
+				return m;
+			}
 			if (typeof(Object).IsAssignableFrom(t))
 			{
 				string path = v.GetString();

@@ -15,14 +15,10 @@ namespace ComponentTests
 			{
 				GameObject root = Kit.Load("{'name':'R','children':[{'name':'P','position':[2,3,5],'scale':[1,1,4]}," +
 					"{'name':'F','components':[{'type':'MatchPosition','ParentPosition':'@R/P'}]}," +
-					"{'name':'U','components':[{'type':'MeshRenderer'},{'type':'MatchPositionToUV','ParentPosition':'@R/P'}]}," +
-					"{'name':'S','components':[{'type':'MeshRenderer'},{'type':'MatchScaleToUV','ParentScale':'@R/P'}]}," +
+					"{'name':'U','components':[{'type':'MeshRenderer','materials':[{}]},{'type':'MatchPositionToUV','ParentPosition':'@R/P'}]}," +
+					"{'name':'S','components':[{'type':'MeshRenderer','materials':[{}]},{'type':'MatchScaleToUV','ParentScale':'@R/P'}]}," +
 					"{'name':'Cam','position':[0,10,-10],'components':[{'type':'Camera'}]}," +
 					"{'name':'B','components':[{'type':'LookAtCameraYRotationOnly','cameraToLookAt':'@R/Cam'}]}]}");
-				foreach (string name in new[] { "U", "S" })
-				{
-					root.transform.FindChild(name).GetComponent<Renderer>().material = new Material(Shader.Find("Unlit"));
-				}
 				EngineHost.Frame(0.1f);
 
 				Assert.Equal(new Vector3(2, 3, 5), root.transform.FindChild("F").position);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using LanviVia;
 using UnityEngine;
 using Xunit;
@@ -146,7 +147,7 @@ namespace MinigameTests
 		}
 
 		[Fact]
-		public void ApplicationPauseOpensThePauseMenuOnce()
+		public void ApplicationPauseOpensThePauseMenuOnceAndAgainAfterContinueOrRestart()
 		{
 			using (MinigameWorld mg = new MinigameWorld(13))
 			{
@@ -159,6 +160,33 @@ namespace MinigameTests
 				mg.RunUntil(() => mg.World.Gui("Scn_HudPause") == null);
 				EngineHost.Pause(true);
 				mg.RunUntil(() => mg.World.IsRunning("Scn_HudPause"));
+				mg.Click("Btn_mg_restart");
+				mg.Click("Btn_Yes");
+				mg.RunUntil(() => mg.World.Gui("Scn_HudPause") == null);
+				EngineHost.Pause(true);
+				mg.RunUntil(() => mg.World.IsRunning("Scn_HudPause"));
+			}
+		}
+
+		[Fact]
+		public void AMinigamesPrefabIsFoundBesideTheSceneFolder()
+		{
+			// the run's scenes in a folder of its own, the prefabs only beside it, not in the program's Assets
+			using (MinigameWorld mg = new MinigameWorld(8, true, false, _World =>
+			{
+				string run = Path.Combine(_World.Root, "run");
+				Directory.CreateDirectory(Path.Combine(run, "Assets", "Resources"));
+				Directory.Move(Path.Combine(_World.Root, "Assets", "Resources", "prefabs"), Path.Combine(run, "Assets", "Resources", "prefabs"));
+				Directory.CreateDirectory(Path.Combine(run, "Scenes"));
+				foreach (string scene in Directory.GetFiles(_World.Scenes))
+				{
+					File.Copy(scene, Path.Combine(run, "Scenes", Path.GetFileName(scene)));
+				}
+				EngineHost.ScenesFolder = Path.Combine(run, "Scenes");
+			}))
+			{
+				Assert.IsType<CHudMinigame_Puzzle>(mg.Hud);
+				Assert.False(mg.World.Logged("Minigame Prefab Load Failed"));
 			}
 		}
 	}

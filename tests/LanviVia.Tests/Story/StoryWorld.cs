@@ -54,18 +54,12 @@ namespace GameTests.Story
 		}
 
 		/// <summary>
-		/// StartGame as the menu calls it, then frames until the location scene runs; the night
-		/// effect's screen fader gets the material the art would bring.
+		/// StartGame as the menu calls it, then frames until the location scene runs.
 		/// </summary>
 		public void Start(bool _bNew)
 		{
 			Game.StartGame(_bNew);
 			World.RunUntil(() => Game.IsSceneReady);
-			CInsceneEffect night = Data<CInsceneEffect>(601);
-			if (night != null && night.Object != null)
-			{
-				night.Object.m_ScreenFader.m_FaderMaterial = new Material((Shader)null);
-			}
 		}
 
 		/// <summary>
