@@ -3,7 +3,7 @@
 // boots the game, unless another first scene is named. This program loads SCENES/FIRST.json, runs the engine
 // stand-in's frame loop and feeds the device from standard input, one command a line:
 //   frames N | mouse X Y | down | up | click X Y | key NAME | touch X Y [X2 Y2] | lift | tap X Y
-//   | tilt X Y Z | wheel D | pause | resume | quit
+//   | tilt X Y Z | wheel D | pause | resume | permission grant|deny|block | show | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -59,19 +59,27 @@ public static class Program
 					Run(1);
 					break;
 				case "touch": Fingers(parts); Run(1); break;
-				case "lift": Lift(); Run(1); break;
+				case "lift": Lift(); Run(2); break;
 				case "tap":
 					InputDevice.MousePosition = Point(parts);
 					Run(1);
 					Fingers(parts);
 					Run(1);
 					Lift();
-					Run(1);
+					Run(2);
 					break;
 				case "tilt": InputDevice.Acceleration = new Vector3(F(parts, 1), F(parts, 2), F(parts, 3)); Run(1); break;
 				case "wheel": InputDevice.MouseScrollDelta = new Vector2(0f, F(parts, 1)); Run(1); break;
 				case "pause": EngineHost.Pause(true); Run(1); break;
 				case "resume": EngineHost.Pause(false); Run(1); break;
+				case "permission":
+					int iAnswer = Array.IndexOf(new[] { "grant", "deny", "block" }, parts[1]);
+					if (iAnswer < 0)
+						goto default;
+					NoodlePermissionGranter.Answer((NoodlePermissionGranter.EPermissionStatus)iAnswer);
+					Run(1);
+					break;
+				case "show": Show(); break;
 				case "quit": EngineHost.Quit(); break;
 				default: Console.Error.WriteLine("unknown command: " + strLine); break;
 			}
@@ -109,6 +117,39 @@ public static class Program
 		List<Touch> touches = InputDevice.Touches;
 		for (int i = 0; i < touches.Count; i++) touches[i] = new Touch { position = touches[i].position, phase = TouchPhase.Ended };
 		InputDevice.SetMouseButton(0, false);
+	}
+
+	// what the screen shows: each active object that draws (a sprite, a text mesh, an enabled renderer; a
+	// renderer switched off hides it) at its point on the screen of the first enabled camera that sees it
+	static void Show()
+	{
+		Camera[] cameras = UnityEngine.Object.FindObjectsOfType<Camera>();
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+		{
+			Renderer renderer = go.GetComponent<Renderer>();
+			tk2dTextMesh textMesh = go.GetComponent<tk2dTextMesh>();
+			tk2dBaseSprite sprite = go.GetComponent<tk2dBaseSprite>();
+			if ((renderer == null && textMesh == null && sprite == null) || (renderer != null && !renderer.enabled))
+				continue;
+			Vector3 point = renderer != null ? renderer.bounds.center : go.transform.position;
+			foreach (Camera camera in cameras)
+			{
+				Vector3 p = camera.WorldToScreenPoint(point);
+				Rect r = camera.pixelRect;
+				if (!camera.enabled || (camera.cullingMask & (1 << go.layer)) == 0 || p.x < r.x || p.x > r.x + r.width || p.y < r.y || p.y > r.y + r.height
+					|| p.z < camera.nearClipPlane || p.z > camera.farClipPlane)
+					continue;
+				tk2dSpriteDefinition def = sprite != null ? sprite.GetCurrentSpriteDef() : null;
+				string what = textMesh != null ? "text \"" + textMesh.text + "\"" : sprite != null ? "sprite " + (def != null ? def.name : "#" + sprite.spriteId) : renderer.GetType().Name;
+				Console.WriteLine("show: " + PathOf(go.transform) + " " + Math.Round(p.x) + " " + Math.Round(p.y) + " " + what);
+				break;
+			}
+		}
+	}
+
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
 	static void Run(int iFrames)

@@ -1,6 +1,7 @@
-// Stand-in for 2D Toolkit: the sprite base (collection, sprite id, colour, scale and the maker's AnchorOffset); nothing is drawn.
+// Stand-in for 2D Toolkit: the sprite base (collection, sprite id, colour, scale and the maker's AnchorOffset), on the mesh renderer it brings; nothing is drawn.
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour
 {
 	public tk2dSpriteCollectionData collection;

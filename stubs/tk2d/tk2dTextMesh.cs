@@ -1,6 +1,7 @@
-// Stand-in for 2D Toolkit: a text mesh that keeps its text; its size is the character count times the font's line height.
+// Stand-in for 2D Toolkit: a text mesh that keeps its text, on the mesh renderer it brings; its size is the character count times the font's line height.
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dTextMesh : MonoBehaviour
 {
 	public tk2dFontData font;

@@ -61,7 +61,7 @@ namespace UnityEngine
 
 		public static void Pause(bool paused) { Messages.SendToAll("OnApplicationPause", paused); }
 
-		public static void Quit() { Messages.SendToAll("OnApplicationQuit"); }
+		public static void Quit() { Messages.SendToAll("OnApplicationQuit"); QuitRequested = true; }
 
 		public static void Reset()
 		{

@@ -90,6 +90,8 @@ namespace UnityEngine
 
 		internal Component AddComponentNoActivate(Type type)
 		{
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				if (GetComponent(r.Required) == null) AddComponentNoActivate(r.Required);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			if (c is MonoBehaviour) MonoBehaviour.RegisterBehaviour((MonoBehaviour)c);

@@ -4,8 +4,8 @@ using Xunit;
 namespace GameTests
 {
 	/// <summary>
-	/// The first scene: storage permission, then the expansion file, whose download the licence
-	/// server refuses; StartupScene is never loaded.
+	/// The first scene: storage permission, which the device's user answers, then the expansion file,
+	/// whose download the licence server refuses; StartupScene is never loaded.
 	/// </summary>
 	public class PreStartupTests
 	{
@@ -22,6 +22,9 @@ namespace GameTests
 		{
 			using (GameWorld world = Start())
 			{
+				Assert.False(world.Logged("RESULT PERMISSION GRANTED"));
+				NoodlePermissionGranter.Answer(NoodlePermissionGranter.EPermissionStatus.GRANTED);
+				world.Frames(30);
 				Assert.True(world.Logged("RESULT PERMISSION GRANTED: GRANTED"));
 				Assert.True(world.Logged("Obb package not found, starting download activity"));
 				Assert.True(world.Logged("Expansion file download refused"));
@@ -32,13 +35,15 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void DeniedItAsksAgain()
+		public void DeniedItAsksAgainAndTheAnswerToThatGoesOn()
 		{
 			using (GameWorld world = Start())
 			{
 				int asked = world.Log.FindAll(l => l.Contains("START PERMISSION REQUEST LOGIC")).Count;
-				NoodlePermissionGranter.PermissionRequestCallback(NoodlePermissionGranter.EPermissionStatus.DENIED);
+				NoodlePermissionGranter.Answer(NoodlePermissionGranter.EPermissionStatus.DENIED);
 				Assert.Equal(asked + 1, world.Log.FindAll(l => l.Contains("START PERMISSION REQUEST LOGIC")).Count);
+				NoodlePermissionGranter.Answer(NoodlePermissionGranter.EPermissionStatus.GRANTED);
+				Assert.True(world.Logged("RESULT PERMISSION GRANTED: GRANTED"));
 			}
 		}
 
@@ -47,7 +52,7 @@ namespace GameTests
 		{
 			using (GameWorld world = Start())
 			{
-				NoodlePermissionGranter.PermissionRequestCallback(NoodlePermissionGranter.EPermissionStatus.BLOCKED);
+				NoodlePermissionGranter.Answer(NoodlePermissionGranter.EPermissionStatus.BLOCKED);
 				Assert.True(Object.FindObjectOfType<CSuMPreStartup>().PermissionBlock.activeSelf);
 				Assert.True(GameObject.Find("PermissionNext/Normal").activeSelf);
 
@@ -67,7 +72,7 @@ namespace GameTests
 		{
 			using (GameWorld world = Start())
 			{
-				NoodlePermissionGranter.PermissionRequestCallback(NoodlePermissionGranter.EPermissionStatus.BLOCKED);
+				NoodlePermissionGranter.Answer(NoodlePermissionGranter.EPermissionStatus.BLOCKED);
 				world.PressKey(KeyCode.Escape);
 				Assert.True(EngineHost.QuitRequested);
 			}

@@ -1,4 +1,5 @@
 using LanviVia;
+using UnityEngine;
 using Xunit;
 
 namespace GameTests
@@ -6,7 +7,7 @@ namespace GameTests
 	public class SettingsTests
 	{
 		[Fact]
-		public void TheTogglesMuteTheirCategoriesAndBackSavesThemForTheNextStart()
+		public void TheTogglesMuteTheirCategoriesAndTheBackKeySavesThemForTheNextStart()
 		{
 			using (GameWorld world = new GameWorld())
 			{
@@ -22,7 +23,7 @@ namespace GameTests
 				Assert.False(CAudioManager.Instance.GetCategoryMute(AudioCategory.SoundEffects));
 				Assert.True(CAudioManager.Instance.GetCategoryMute(AudioCategory.Speech));
 
-				world.Click("Btn_Back");
+				world.PressKey(KeyCode.Escape);
 				world.RunUntil(() => world.IsRunning("Scn_GuiMain"));
 
 				world.Restart();

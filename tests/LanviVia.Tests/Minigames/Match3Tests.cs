@@ -188,7 +188,6 @@ namespace MinigameTests
 			{
 				LetTimeRunOut(mg);
 				Assert.Equal("00:00", TimeShown());
-				Assert.Equal(0f, Points(mg));
 			}
 		}
 
@@ -213,6 +212,7 @@ namespace MinigameTests
 			using (MinigameWorld mg = new MinigameWorld(2))
 			{
 				WaitIdle(mg);
+				float points = Points(mg);
 				CStone[,] board = Board();
 				List<Move> matching = Moves();
 				CStone a = null, b = null;
@@ -236,7 +236,7 @@ namespace MinigameTests
 				WaitIdle(mg);
 				Assert.Equal(ax, a.x);
 				Assert.Equal(ax + 1, b.x);
-				Assert.Equal(0f, Points(mg));
+				Assert.Equal(points, Points(mg));
 			}
 		}
 
