@@ -316,43 +316,45 @@ namespace MinigameTests
 		[Fact]
 		public void ARunOfFourLeavesASuperStoneThatClearsItsBlock()
 		{
-			using (MinigameWorld mg = new MinigameWorld(2))
+			bool bMade = false, bBlasted = false;
+			// the board, on the engine's time-seeded random, sometimes scores the 20000 points first: then a new round
+			for (int round = 0; round < 3 && !(bMade && bBlasted); round++)
 			{
-				bool bMade = false, bBlasted = false;
-				for (int move = 0; move < 60 && !(bMade && bBlasted) && mg.State == State.MG_PLAY; move++)
+				using (MinigameWorld mg = new MinigameWorld(2))
 				{
-					WaitIdle(mg);
-					List<Move> moves = Moves();
-					CStone super = null;
-					foreach (CStone s in Board())
+					while (!(bMade && bBlasted) && mg.State == State.MG_PLAY)
 					{
-						super = s.super ? s : super;
+						WaitIdle(mg);
+						List<Move> moves = Moves();
+						CStone super = null;
+						foreach (CStone s in Board())
+						{
+							super = s.super ? s : super;
+						}
+						// until one is made, a run of four or more of plain stones; else a run through a super stone
+						Move pick = bMade ? null : moves.Find(m => m.Longest >= 4 && !m.A.super && !m.B.super);
+						pick = pick ?? (super == null ? null : moves.Find(m => Moves(m, super)));
+						if (pick != null && pick.Longest >= 4 && !bMade)
+						{
+							CStone a = pick.A, b = pick.B;
+							int ax = a.x, ay = a.y, bx = b.x, by = b.y;
+							SwipeToRemoval(mg, pick);
+							// on the swapped cell, of the type that came there
+							CStone made = SuperAt(ax, ay) ?? SuperAt(bx, by);
+							Assert.NotNull(made);
+							Assert.Equal(made.x == ax && made.y == ay ? b.type : a.type, made.type);
+							bMade = true;
+						}
+						else
+						{
+							Swipe(mg, pick ?? moves[0]);
+						}
+						bBlasted |= RemovalsUntilIdle(mg);
 					}
-					// a run through a super stone; else, without one, the longest run
-					Move pick = super == null ? null : moves.Find(m => Moves(m, super));
-					moves.Sort((m1, m2) => m2.Longest.CompareTo(m1.Longest));
-					pick = pick ?? moves[0];
-					if (pick.Longest >= 4 && super == null)
-					{
-						CStone a = pick.A, b = pick.B;
-						int ax = a.x, ay = a.y, bx = b.x, by = b.y;
-						SwipeToRemoval(mg, pick);
-						// on the swapped cell, of the type that came there
-						CStone made = SuperAt(ax, ay) ?? SuperAt(bx, by);
-						Assert.NotNull(made);
-						Assert.Equal(made.x == ax && made.y == ay ? b.type : a.type, made.type);
-						bMade = true;
-					}
-					else
-					{
-						Swipe(mg, pick);
-					}
-					bBlasted |= RemovalsUntilIdle(mg);
 				}
-				Assert.True(bMade && bBlasted);
 			}
+			Assert.True(bMade && bBlasted);
 		}
-
 		[Fact]
 		public void HelpAfterThreeLossesBlinksAPossibleSwapAfterFiveIdleSeconds()
 		{
