@@ -332,13 +332,12 @@ namespace MinigameTests
 							super = s.super ? s : super;
 						}
 						// until one is made, a run of four or more of plain stones; else a run through a super stone
-						Move pick = bMade ? null : moves.Find(m => m.Longest >= 4 && !m.A.super && !m.B.super);
-						pick = pick ?? (super == null ? null : moves.Find(m => Moves(m, super)));
-						if (pick != null && pick.Longest >= 4 && !bMade)
+						Move four = bMade ? null : moves.Find(m => m.Longest >= 4 && !m.A.super && !m.B.super);
+						if (four != null)
 						{
-							CStone a = pick.A, b = pick.B;
+							CStone a = four.A, b = four.B;
 							int ax = a.x, ay = a.y, bx = b.x, by = b.y;
-							SwipeToRemoval(mg, pick);
+							SwipeToRemoval(mg, four);
 							// on the swapped cell, of the type that came there
 							CStone made = SuperAt(ax, ay) ?? SuperAt(bx, by);
 							Assert.NotNull(made);
@@ -347,7 +346,7 @@ namespace MinigameTests
 						}
 						else
 						{
-							Swipe(mg, pick ?? moves[0]);
+							Swipe(mg, (super == null ? null : moves.Find(m => Moves(m, super))) ?? moves[0]);
 						}
 						bBlasted |= RemovalsUntilIdle(mg);
 					}
@@ -355,6 +354,7 @@ namespace MinigameTests
 			}
 			Assert.True(bMade && bBlasted);
 		}
+
 		[Fact]
 		public void HelpAfterThreeLossesBlinksAPossibleSwapAfterFiveIdleSeconds()
 		{
