@@ -870,7 +870,7 @@ namespace LanviVia
 
                     SetElementEnabled(m_WinGame, false);
                     SetElementEnabled(m_LooseGame, false);
-                    SetButtonEnabled(m_pBtnStart, false, false);
+                    SetButtonEnabled(m_pBtnStart, true, false);
                     SetButtonEnabled(m_pBtnHelp, false, false);
                     SetButtonEnabled(m_pBtnPause, true, false);
 

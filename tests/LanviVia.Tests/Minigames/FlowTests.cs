@@ -45,6 +45,20 @@ namespace MinigameTests
 		}
 
 		[Fact]
+		public void BackDuringTheInstructionsLeavesTheStartButtonToBeginTheRound()
+		{
+			using (MinigameWorld mg = new MinigameWorld(13, true, false, _W => _W.WriteSound("mgt13_erz", AudioCategory.Speech, 10f)))
+			{
+				mg.Seconds(1f);
+				mg.World.PressKey(KeyCode.Escape);
+				Assert.Equal(State.MG_INTRO, mg.State);
+				mg.Click("Btn_Start");
+				mg.RunUntilState(State.MG_PLAY, 10);
+				Assert.True(mg.World.Logged("ChangeMinigameState to: MG_COUNTDOWN"));
+			}
+		}
+
+		[Fact]
 		public void WinShowsItsPopupAndNextGoesBackToTheMenu()
 		{
 			using (MinigameWorld mg = new MinigameWorld(13))
