@@ -47,9 +47,9 @@ public class COrthoFrustumCalculator : MonoBehaviour
         var OutExtends = (u + r + f)/2f;
         // The axes are made positive because a rotated camera can give negative parts and Bounds
         // need positive extents.
-        OutExtends.x = Mathf.Abs(OutExtends.x);
-        OutExtends.y = Mathf.Abs(OutExtends.y);
-        OutExtends.z = Mathf.Abs(OutExtends.z);
+        OutExtends.x = (Mathf.Abs(u.x) + Mathf.Abs(r.x) + Mathf.Abs(f.x))/2f;
+        OutExtends.y = (Mathf.Abs(u.y) + Mathf.Abs(r.y) + Mathf.Abs(f.y))/2f;
+        OutExtends.z = (Mathf.Abs(u.z) + Mathf.Abs(r.z) + Mathf.Abs(f.z))/2f;
 
         _bounds.center = OutPosition;
         _bounds.extents = OutExtends;
@@ -85,9 +85,9 @@ public class COrthoFrustumCalculator : MonoBehaviour
         
         var OutPosition = dist + ((f) / 2f);
         var OutExtends = (u + r + f) / 2f;
-        OutExtends.x = Mathf.Abs(OutExtends.x);
-        OutExtends.y = Mathf.Abs(OutExtends.y);
-        OutExtends.z = Mathf.Abs(OutExtends.z);
+        OutExtends.x = (Mathf.Abs(u.x) + Mathf.Abs(r.x) + Mathf.Abs(f.x)) / 2f;
+        OutExtends.y = (Mathf.Abs(u.y) + Mathf.Abs(r.y) + Mathf.Abs(f.y)) / 2f;
+        OutExtends.z = (Mathf.Abs(u.z) + Mathf.Abs(r.z) + Mathf.Abs(f.z)) / 2f;
 
         _bounds.center = OutPosition;
         _bounds.extents = OutExtends;
