@@ -22,6 +22,9 @@ public class CPostEffectNightFader : MonoBehaviour
 		
 	private float m_fSpeed = 2;
 
+	// Set while values could not be applied because the night effect material did not exist yet.
+	private bool m_bApplyPending = false;
+
 	/// <summary>
 	/// x holds the light value, y the dark value. Light is strength 0 and brightness 1, dark is
 	/// 0.775 and 0.2.
@@ -207,7 +210,7 @@ public class CPostEffectNightFader : MonoBehaviour
 		}
 
 
-		if ( bDirty )
+		if ( bDirty || m_bApplyPending )
 		{
 			ApplyToMaterial();
 		}
@@ -387,6 +390,7 @@ public class CPostEffectNightFader : MonoBehaviour
 	/// </summary>
 	private void ApplyToMaterial()
 	{
+		m_bApplyPending = CPostEffectNight.PostEffectMaterial == null;
 		if( CPostEffectNight.PostEffectMaterial != null )
 		{
 			CPostEffectNight.Strength = m_iCurFadeValue;
