@@ -57,7 +57,7 @@ public class CQuestData : CDataObject
         ForeachTask((_task) => {
             if (!m_TaskOrder.Contains(_task.uid))
             {
-                m_TaskOrder.Remove(_task.uid);
+                m_TaskOrder.Add(_task.uid);
             }
         });
     }
