@@ -203,7 +203,7 @@ public class CSceneObject<T> : CDataObject where T : UnityEngine.Object
 			// a null or a GameObject without T changes nothing.
 			if (!(value == null))
 			{
-				T component = value.GetComponent<T>();
+				T component = value.GetComponent(typeof(Component).IsAssignableFrom(typeof(T)) ? typeof(T) : typeof(Component)) as T;
 				if (component != null)
 				{
 					Object = component;

@@ -110,7 +110,7 @@ namespace UnityEngine
 		internal void RemoveComponent(Component c) { m_Components.Remove(c); }
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		internal Component GetComponent(Type type)
+		public Component GetComponent(Type type)
 		{
 			foreach (Component c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
