@@ -55,11 +55,15 @@ public class CSoundObject : CDataObject
     {
         get
         {
+            if (CAudioManager.Instance == null)
+            {
+                return false;
+            }
             if (!IsSfxSet)
             {
                 return false;
             }
-            // Unlike Play and Stop, this does not check that the audio manager exists.
+            // Like Play and Stop, this checks that the audio manager exists.
             return CAudioManager.Instance.IsPlaying(m_SoundFile);
         }
     }
