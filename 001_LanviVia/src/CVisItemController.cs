@@ -58,7 +58,7 @@ public class CVisItemController
 
         if (_itm is CSceneCollect)
         {
-            (_itm as CSceneCollect).SetCollisionEnabledRecursive(_bDisableTrigger);
+            (_itm as CSceneCollect).SetCollisionEnabledRecursive(!_bDisableTrigger);
             // disabling trigger will disable collider collision as well.
         }
         else

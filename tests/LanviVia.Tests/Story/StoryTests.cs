@@ -30,6 +30,8 @@ namespace GameTests.Story
 				Assert.True(Data<CSceneItem>(401).GameObject.activeSelf);
 				// a collect set is shown with its sub items
 				Assert.True(Data<CSceneCollect>(410).GameObject.activeSelf && Data<CSceneTrigger>(411).GameObject.activeSelf);
+				// shown with its trigger on, so it can be tapped
+				Assert.True(Data<CSceneCollect>(410).GameObject.GetComponent<Collider2D>().enabled);
 				CInsceneCharackterObject justus = Data<CInsceneCharackterObject>(501);
 				Assert.True(justus.GameObject.activeSelf);
 				Assert.Equal(new Vector3(3, 4, 0), justus.GameObject.transform.position);
