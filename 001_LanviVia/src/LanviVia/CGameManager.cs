@@ -194,6 +194,7 @@ namespace LanviVia
                     {
                         m_bAllowLupe = false;
                         m_gameStateLogic = CLogicManager.Instance.AddLogic<CMenuLogic>(aParams);
+                        m_pSceneState = null;
                         break;
                     }
                 case EGameState.CREATEGAME:

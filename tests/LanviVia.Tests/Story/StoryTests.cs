@@ -173,6 +173,7 @@ namespace GameTests.Story
 				Assert.Null(Quests.CurrentQuest);
 				Assert.Null(Quests.LastQuest);
 				Assert.Equal("", Locations.CurLocation);
+				Assert.False(Game.IsSceneReady);
 				Assert.False(Loaded("Scn_StoryYard"));
 				Assert.Null(Data<CSceneItem>(401).GameObject);
 
