@@ -395,12 +395,20 @@ namespace LanviVia
 			// because the solution is a way from the inside of the matrix to the outside (border) otherwise we would have to calc the dimension
 			int	curSlotIdx = slotIdx;
 			int	curMoveDir = startMoveDir;
+			// a walk longer than the number of (slot, direction) states must repeat one and is a loop
+			int	maxSteps = m_Dimension * m_Dimension * 4;
+			int	steps = 0;
 			for (CGuiMoveRiddleSlot slot = m_SlotHandler.GetSlot(curSlotIdx);
 				 slot != null;
 				 slot = m_SlotHandler.GetSlot(curSlotIdx)
 				)
 			{
 				// The walk ends when GetSlot returns null for an index off the grid.
+				if (++steps > maxSteps)
+				{
+					return (false);
+				}
+
 				if (slot.IsEmpty)
 				{
 					// path is false because one element is missing

@@ -219,6 +219,24 @@ namespace MinigameTests
 			}
 		}
 
+		[Fact]
+		public void MoveRiddleAPathThatRunsInACircleBackToItsStartIsNoSolution()
+		{
+			// riddle 29: riddle 24 with its way starting at S5, and S0, S1, S4 and S5 turned into
+			// corners that join in a circle through S5's entry
+			const string Tile = "\",\"components\":[{\"type\":\"LanviVia.MoveRiddle.CGuiMoveRiddleSlotElement\",\"m_vSize\":[100,100],\"m_eType\":";
+			using (AddedHud g = Play<CHudMinigame_MoveRiddle>(29, _World => _World.WriteResource("prefabs/mg29.prefab",
+				File.ReadAllText(Path.Combine(_World.Root, "Assets", "Resources", "prefabs", "mg24.prefab")).Replace("mg24", "mg29")
+					.Replace("\"T0" + Tile + "3", "\"T0" + Tile + "5").Replace("\"T1" + Tile + "3", "\"T1" + Tile + "6")
+					.Replace("\"T4" + Tile + "12", "\"T4" + Tile + "9").Replace("\"T5" + Tile + "12", "\"T5" + Tile + "10")
+					.Replace("\"m_StartSlot\":\"@mg29/Riddle/S0\"", "\"m_StartSlot\":\"@mg29/Riddle/S5\""))))
+			{
+				g.Drag("T2", "S3");
+				Assert.Equal(g.ScreenPosOf("S3"), g.ScreenPosOf("T2"));
+				Assert.Equal(State.MG_PLAY, g.State);
+			}
+		}
+
 		// ---- multiple choice (CHudMinigame_MultipleChoise, id 25) ----
 
 		static bool Mark(string _Answer, string _Mark)
