@@ -479,25 +479,25 @@ namespace LanviVia
 						CDralaviaDebug.LogError("InitLocationSounds (Parent): \n" + parentLocationSound.ToString());
 					}
 
-					if(curLocationSound.m_JingleFile.IsSfxSet) {
+					if(curLocationSound!=null && curLocationSound.m_JingleFile.IsSfxSet) {
 						if(bPlayJingle) {
 							CSoundManager.Instance.PlayJingle(curLocationSound.m_JingleFile.SoundFile);
 						}
 					}
 					
-					if(curLocationSound.m_MusicFile.IsSfxSet) {
+					if(curLocationSound!=null && curLocationSound.m_MusicFile.IsSfxSet) {
 						CSoundManager.Instance.ChangeMusicTo(curLocationSound.m_MusicFile.SoundFile);
 					} else {
 						if (parentLocationSound != null)
 							CSoundManager.Instance.ChangeMusicTo(parentLocationSound.m_MusicFile.SoundFile);
 					}
-					if(curLocationSound.m_AtmoFile.IsSfxSet) {
+					if(curLocationSound!=null && curLocationSound.m_AtmoFile.IsSfxSet) {
 						CSoundManager.Instance.PlayAtmo(curLocationSound.m_AtmoFile.SoundFile);
 					} else {
 						if (parentLocationSound != null)
 							CSoundManager.Instance.PlayAtmo(parentLocationSound.m_AtmoFile.SoundFile);
 					}
-					if(curLocationSound.m_RndAtmoFile.IsSfxSet) {
+					if(curLocationSound!=null && curLocationSound.m_RndAtmoFile.IsSfxSet) {
 						CSoundManager.Instance.PlayRandomAudio(curLocationSound.m_RndAtmoFile.SoundFile);
 					} else {
 						if (parentLocationSound != null)
@@ -545,7 +545,7 @@ namespace LanviVia
                     else
                     {
                         // scene already there
-               	        m_NextLocation.szLocationName= value;
+               	        m_NextLocation = new SNextLocationData(szScenefile, value);
 						CurLocation = value;
                         Instance.NotifyExternalLoadedScene();
                     }
