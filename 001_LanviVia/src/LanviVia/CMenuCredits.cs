@@ -92,8 +92,8 @@ namespace LanviVia
             }
             else if (_EventIdentifier.Equals("CloseOtherGames"))
             {
-                // The ad group itself stays enabled; only its close button is turned off before
-                // the credits text starts.
+                // The ad group and its close button are turned off before the credits text starts.
+                SetElementEnabled(m_GrpAdvertisement, false);
                 SetButtonEnabled(m_CloseAdvertisement, false, true);
                 SetButtonEnabled(m_BackButton, true, true);
                 m_TextAnim.Play();

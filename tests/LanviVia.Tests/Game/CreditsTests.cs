@@ -52,13 +52,15 @@ namespace GameTests
 			{
 				CGameManager.Instance.BackToMenu(true);
 				RunToCredits(world);
-				Assert.True(GameObject.Find("Scn_GuiCredits/Menu/OtherGames").GetComponent<CGuiElement>().IsVisible());
+				CGuiElement otherGames = GameObject.Find("Scn_GuiCredits/Menu/OtherGames").GetComponent<CGuiElement>();
+				Assert.True(otherGames.IsVisible());
 				Assert.False(world.Button("Btn_Back").Enabled);
 				Assert.False(TextAnim().isPlaying);
 				world.Click("Btn_Back");
 				Assert.True(world.IsRunning("Scn_GuiCredits"));
 
 				world.Click("BtnCloseOtherGames");
+				Assert.False(otherGames.IsVisible());
 				Assert.True(world.Button("Btn_Back").Enabled);
 				Assert.True(TextAnim().isPlaying);
 				world.Click("Btn_Back");
