@@ -40,7 +40,7 @@ namespace LanviVia
 			m_Animator.speed = 1;
 			// Restarts layer 0 from its current state; speed must be set back to 1 because Stop
 			// sets it to 0.
-			m_Animator.Play (0);	
+			m_Animator.Play (0, 0, 0.0f);	
 		}
 		
 		public void Stop()
