@@ -196,17 +196,16 @@ namespace LanviVia.MoveRiddle {
 
             CGuiMoveRiddleSlot emptySlot = null;
 
-            // Left and right checks use a fixed row width of 4, while up and down use Dimension;
-            // both agree only for a 4-wide grid. For index 4 the left check is skipped since it
-            // starts a row.
-            if (slotIdx % 4 != 0) {
+            // Left and right checks use the row width Dimension, as do up and down. For an index
+            // that starts a row the left check is skipped.
+            if (slotIdx % Dimension != 0) {
                 emptySlot = GetSlot(slotIdx - 1);
                 if (emptySlot != null && emptySlot.IsEmpty) {  
                     return emptySlot;
                 }
             }
 
-            if ((slotIdx + 1) % 4 != 0) {
+            if ((slotIdx + 1) % Dimension != 0) {
                 emptySlot = GetSlot(slotIdx + 1);
                 if (emptySlot != null && emptySlot.IsEmpty) {
                     return emptySlot;
