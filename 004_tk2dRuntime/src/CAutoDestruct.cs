@@ -9,9 +9,9 @@ public class CAutoDestruct : MonoBehaviour {
         if (LifeTime == 0.0f)
             LifeTime = CUnityUtils.ParticleGetTotaLifeTime(this.gameObject);
 
-        if (spriteAnimations == null)
+        if (spriteAnimations == null || spriteAnimations.Length == 0)
             spriteAnimations = GetComponentsInChildren<tk2dAnimatedSprite>();
-        if (Animations == null)
+        if (Animations == null || Animations.Length == 0)
             Animations = GetComponentsInChildren<Animation>();
     }
     void Update() {
