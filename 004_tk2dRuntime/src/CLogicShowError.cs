@@ -42,6 +42,7 @@ public class CLogicShowError : CLogicGui
     private int m_Layer;
     private bool m_IsInitialized;
     private bool m_bFatal;
+    private bool m_bFireReleased;
     private string m_ErrorMessage = String.Empty;
 
     /// <summary>
@@ -154,9 +155,13 @@ public class CLogicShowError : CLogicGui
             }
         }
 
-        // The button is polled every frame, so holding Fire1 dismisses the screen on the first
-        // frame after it opens.
-        if(Input.GetButton("Fire1"))
+        // The button is polled every frame; Fire1 must be released once after the screen opens
+        // before a press dismisses it.
+        if(!Input.GetButton("Fire1"))
+        {
+            m_bFireReleased = true;
+        }
+        if(m_bFireReleased && Input.GetButton("Fire1"))
         {
             if(!m_bFatal)
             {

@@ -60,9 +60,13 @@ namespace Tk2dRuntimeTests
 			using (Tk2dWorld world = new Tk2dWorld())
 			{
 				world.StartFramework();
+				// the press that is still held when the screen opens doesn't close it
+				Pointer.Button(true);
 				CLogicManager.Instance.AddLogicExclusive<CLogicShowError>(new CLogicShowErrorParams("fatal", true));
 				EngineHost.Frames(2);
+				Assert.False(EngineHost.QuitRequested);
 
+				Pointer.Button(false);
 				Pointer.Button(true);
 
 				Assert.True(EngineHost.QuitRequested);
