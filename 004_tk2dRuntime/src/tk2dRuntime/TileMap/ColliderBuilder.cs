@@ -345,6 +345,18 @@ namespace tk2dRuntime.TileMap
 
                         foreach (var faceInd in faceInds)
                             finalIndices.Add(occupiedByFace + faceInd);
+
+                        // A mirror on one axis only reverses the winding, so swap two corners of each triangle
+                        int flip = spriteOrientation & 3;
+                        if (flip == 1 || flip == 2)
+                        {
+                            for (int i = finalIndices.Count - faceInds.Length; i + 2 < finalIndices.Count; i += 3)
+                            {
+                                int tmp = finalIndices[i + 1];
+                                finalIndices[i + 1] = finalIndices[i + 2];
+                                finalIndices[i + 2] = tmp;
+                            }
+                        }
                     }
                 }
             }
