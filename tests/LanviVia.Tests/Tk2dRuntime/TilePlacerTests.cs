@@ -142,6 +142,13 @@ namespace Tk2dRuntimeTests
 				Assert.Equal(12, mesh.triangles.Length);
 				Assert.Equal(new Vector3(1.5f, 0.5f, 0), mesh.vertices[1]);
 				Assert.Equal(2100, chunk.gameObject.GetComponent<Renderer>().material.renderQueue);
+
+				// a turned tile after a mirrored one takes its own texture mapping
+				TilePlacer.SplatTileIngame(map, 0, 0, 0, 0, (int)SpriteChunk.Orientation.FlippedVertical, false);
+				TilePlacer.SplatTileIngame(map, 1, 0, 0, 0, (int)SpriteChunk.Orientation.Rotated90, false);
+				mesh = chunk.gameObject.GetComponent<MeshFilter>().sharedMesh;
+				Assert.Equal(new Vector2(0, 1), mesh.uv[0]);
+				Assert.Equal(new Vector2(0, 0), mesh.uv[4]);
 			}
 		}
 	}

@@ -66,7 +66,7 @@ namespace tk2dRuntime.TileMap
 				    int spriteOrientation = spriteOrientations[offset];
 					
 					// map UV coordinates based on orientation flags
-					switch(spriteOrientation) {
+					switch(spriteOrientation & (int) SpriteChunk.Orientation.FlippedHV) {
 						case (int) SpriteChunk.Orientation.Original: 
 							uvRemapping = s_uvRemappingOrig;
 							break; 
