@@ -369,7 +369,7 @@ namespace tk2dRuntime.TileMap
 				if (funcVal1 == streetOrderFuncVal && 
 					flag2 == streetOrderFlag2)
 				{
-					dict.Add(connId, index);
+					if (!dict.ContainsKey(connId)) dict.Add(connId, index);
 				}
 			}
 						
@@ -462,7 +462,7 @@ namespace tk2dRuntime.TileMap
 				if (funcVal1 == borderFuncVal &&
 					flag2 == borderFlag2)
 				{
-					dict.Add(connId, index);
+					if (!dict.ContainsKey(connId)) dict.Add(connId, index);
 				}
 			}
 
