@@ -178,7 +178,7 @@ public abstract class CDralaviaHeap<T> : ICollection<T> where T : IComparable<T>
 
 				int tmp = BubbleDown(i);
 
-				if(tmp == i)
+				if(tmp == i && i < m_Count)
 				{
 					BubbleUp(i);
 				}
@@ -200,7 +200,7 @@ public abstract class CDralaviaHeap<T> : ICollection<T> where T : IComparable<T>
 
 		int tmp = BubbleDown(index);
 		
-		if(tmp == index)
+		if(tmp == index && index < m_Count)
 		{
 			BubbleUp(index);
 		}

@@ -64,6 +64,12 @@ namespace DralaviaTests
 			Assert.Same(c, heap.Top);
 			heap.RemoveIndex(0);
 			Assert.Same(b, heap.Top);
+			// the item in the last slot
+			Assert.True(heap.RemoveRef(d));
+			heap.Add(d);
+			heap.RemoveIndex(1);
+			Assert.Same(b, heap.Top);
+			Assert.Equal(1, heap.Count);
 		}
 
 		[Fact]
