@@ -261,7 +261,7 @@ public class CDralaviaLocaXmlIO : CSingleton<CDralaviaLocaXmlIO>, IDralaviaLocaI
 			// instead of throwing.
 			if (translations.Length <= _LanguageId)
 			{
-				return "###"+Language+"("+id+")";
+				return "###"+(_LanguageId < Languages.Count ? Language : "")+"("+id+")";
 			}
 			else
 			{
@@ -407,13 +407,16 @@ public class CDralaviaLocaXmlIO : CSingleton<CDralaviaLocaXmlIO>, IDralaviaLocaI
 	
 	/// <summary>
 	/// Appends to the main document and saves at once; the text goes only into the current language
-	/// and others get "". An id that already exists throws on the dictionary add after the file was
+	/// and others get "". An id that already exists throws an ArgumentException before the file is
 	/// saved.
 	/// </summary>
 	public int Create (string localizedText, string comment, int id)
 	{
 		if (_Texts == null)
 			Init ();
+		
+		if (_Texts.ContainsKey (id))
+			throw new System.ArgumentException ("That Loca Id already exists.");
 		
 		Dralavia.Xml.XmlNode fullNode		=	_Document.CreateElement ("text");
 
