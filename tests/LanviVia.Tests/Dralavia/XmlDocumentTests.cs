@@ -59,6 +59,9 @@ namespace DralaviaTests
 			XmlAttribute attribute = doc.CreateAttribute("id");
 			attribute.Text = "5";
 			text.Attributes.Append(attribute);
+			XmlAttribute quote = doc.CreateAttribute("quote");
+			quote.Text = "\"a & <b>\"";
+			text.Attributes.Append(quote);
 			text.InnerText = "a < b";
 			doc.DocumentElement.AppendChild(text);
 			string file = Path.Combine(Path.GetTempPath(), "dralavia-xml-" + Guid.NewGuid() + ".xml");
@@ -72,6 +75,7 @@ namespace DralaviaTests
 				Assert.Same(doc.DocumentElement, text.ParentNode);
 				Assert.Equal("a < b", again.GetElementsByTagName("text")[0].InnerText);
 				Assert.Equal("5", again.GetElementsByTagName("text")[0].Attributes["id"].Text);
+				Assert.Equal("\"a & <b>\"", again.GetElementsByTagName("text")[0].Attributes["quote"].Text);
 				Assert.Equal("1", again.GetElementsByTagName("old")[0].InnerText);
 			}
 			finally

@@ -12,8 +12,8 @@ namespace Dralavia.Xml
 
         public override void ToXmlString(string prefix, StringBuilder sb)
         {
-            // Writes name="text" after the prefix, inserting Text as it stands.
-            sb.Append(prefix + Name + "=\"" + Text + "\"");
+            // Writes name="text" after the prefix, inserting Text with XML special characters escaped.
+            sb.Append(prefix + Name + "=\"" + XmlParser.Escape(Text ?? "").Replace("\"", "&quot;") + "\"");
         }
 			
 		
