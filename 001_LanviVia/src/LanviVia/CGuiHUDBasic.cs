@@ -581,9 +581,9 @@ public class CGuiHUDBasic : CGuiLogicBase
                         }
                         if (m_pInventoryAddAnim[snd] != null)
                         {
-                            // Both calls pass 0 and 1 as the state name hash, which restarts that
-                            // state from the beginning.
-                            m_pInventoryAddAnim[snd].Play(0);
+                            // The first call rewinds the current state of layer 0 to its start, also
+                            // when it has run to its end; the second passes 1 as the state name hash.
+                            m_pInventoryAddAnim[snd].Play(0, 0, 0.0f);
                             m_pInventoryAddAnim[snd].Play(1);
                         }
                         m_uiInventoryAddImage[pic] = -1;
