@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using SimpleJSON;
@@ -38,7 +39,7 @@ namespace LanviVia {
             }
 
             string audioManagerData = node["AudioManager"];
-            byte[] audioManagerDataAsBinary = DralaviaConvert.FromBase64String(audioManagerData);
+            byte[] audioManagerDataAsBinary = Convert.FromBase64String(audioManagerData);
             MemoryStream memoryStreamAudioManager = new MemoryStream(audioManagerDataAsBinary);
             CAudioManager.Instance.DeSerialize(memoryStreamAudioManager);
 
@@ -56,7 +57,7 @@ namespace LanviVia {
         public string Serialize() {
             MemoryStream memoryStreamAudioManager = new MemoryStream();
             CAudioManager.Instance.Serialize(memoryStreamAudioManager);
-            string audioManagerData = DralaviaConvert.ToBase64String(memoryStreamAudioManager.GetBuffer());
+            string audioManagerData = Convert.ToBase64String(memoryStreamAudioManager.GetBuffer());
 
             var node = new JSONClass();
             node["AudioManager"] = audioManagerData;
