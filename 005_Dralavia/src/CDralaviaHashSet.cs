@@ -1,7 +1,7 @@
 /// <summary>
 /// Adds nothing to the base set; only the name differs.
 /// </summary>
-public class CDralaviaHashSet<T> : Dralavia.Collections.Generic.HashSet<T>
+public class CDralaviaHashSet<T> : System.Collections.Generic.HashSet<T>
 {
 
     public CDralaviaHashSet()
