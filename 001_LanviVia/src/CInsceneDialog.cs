@@ -1,253 +1,308 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using LanviVia;
 
 /// <summary>
-/// Dialog-line data. The four dictionaries are kept in parallel key/value lists, because Unity
-/// serialization does not store Dictionary fields itself.
+/// Speech bubble: a text box sized to its content, a nine-sliced border around it, and a "next"
+/// icon placed at a bubble corner.
 /// </summary>
-[Serializable]
-public class CInsceneDialogText : CInsceneObjectBaseData, ISerializationCallbackReceiver {
-
-	public int m_iMaxWidth = 300;
-	public float m_fScale= 1.0f;
-	
-	public bool m_bUseBaseCamera= true;
-	public Vector2 m_CameraPos= Vector2.zero;
-
-	public CSoundObject m_SfxFile= new CSoundObject();
-	
-	public int m_iLokaId= -1;
-	public int m_iLokaIdPC= -1;
-	
-	public CSoundObject m_SpeachFile= new CSoundObject();
-	public CSoundObject m_SpeachFilePC= new CSoundObject();
-	
-	[NonSerialized]
-	public Dictionary<int,string>	m_EmotionsCtrl= new Dictionary<int, string>();	// <EmotionCtrl, EmoteAnimation>
-	
+public class CInsceneDialog : CInsceneObject
+{
+	string m_szText = "";
 	[SerializeField]
-	public Dictionary<int,bool>	m_VisItemCtrl= new Dictionary<int, bool>();	// <UID Scene-Object (must be items), bEnable>
-	
+	public Vector2 m_vNextOffset = Vector2.zero;
 	[SerializeField]
-	public Dictionary<int,bool>	m_VisItemCtrlDisT= new Dictionary<int, bool>();	// <UID Scene-Object (must be items), bTempEnable>
-	
+	public Vector2 m_vMinSize = new Vector2(50.0f, 60.0f);
 	[SerializeField]
-	public Dictionary<int,bool>	m_VisCharCtrl= new Dictionary<int, bool>();
-	
-	
-	// Mono-Behaviour doesn't support dictionary-serialisation -> help by own serializer
-	[SerializeField]
-	private List<int>				keysEmotion= new List<int>();
-	[SerializeField]
-	private List<int>				keysVisItem= new List<int>();
-	[SerializeField]
-	private List<int>				keysVisItemDisT= new List<int>();
-	[SerializeField]
-	private List<int>				keysVisChar= new List<int>();
-
-	[SerializeField]
-	private List<string>			valuesEmotion= new List<string>();
-	[SerializeField]
-	private List<bool>				valuesVisItem= new List<bool>();
-	[SerializeField]
-	private List<bool>				valuesVisItemDisT= new List<bool>();
-	[SerializeField]
-	private List<bool>				valuesVisChar= new List<bool>();
+	public float m_fMaxWidth = 300.0f; // this means in fact the full width. if the text is higher, the text gets resized (automatically) to fit smaller
 
 	
-	/// <summary>
-	/// Each dictionary is rebuilt into its key list and value list in one pass, so index i in both
-	/// lists belongs to the same entry. Clearing first keeps entries from an earlier pass out.
-	/// </summary>
-	public void OnBeforeSerialize()
-    {
-        keysEmotion.Clear();
-		valuesEmotion.Clear();
-        foreach( KeyValuePair<int, string> kvp in m_EmotionsCtrl ) {
-            keysEmotion.Add( kvp.Key );
-            valuesEmotion.Add( kvp.Value );
-        }
-
-		keysVisItem.Clear();
-        valuesVisItem.Clear();
-        foreach( KeyValuePair<int, bool> kvp in m_VisItemCtrl ) {
-            keysVisItem.	Add( kvp.Key );
-            valuesVisItem.	Add( kvp.Value );
-        }
-
-		keysVisItemDisT.Clear();
-        valuesVisItemDisT.Clear();
-        foreach( KeyValuePair<int, bool> kvp in m_VisItemCtrlDisT ) {
-            keysVisItemDisT.Add( kvp.Key );
-            valuesVisItemDisT.Add( kvp.Value );
-        }
-
-		keysVisChar.Clear();
-        valuesVisChar.Clear();
-        foreach( KeyValuePair<int, bool> kvp in m_VisCharCtrl ) {
-            keysVisChar.Add( kvp.Key );
-            valuesVisChar.Add( kvp.Value );
-        }
-    }
+	Vector2 m_vSlicedImageSize = Vector2.zero; // size of the image incl. borders
+	Vector2 m_vSlicedImageMoveOffset = Vector2.zero; // includes the text aligning and the sliced aligning 
 	
-	/// <summary>
-	/// The dictionaries are cleared before refilling because this can run more than once on the
-	/// same instance. A repeated key in a key list makes Add throw.
-	/// </summary>
-	public void OnAfterDeserialize()
-    {
-        m_EmotionsCtrl.Clear();
-		m_VisItemCtrl.Clear();
-		m_VisItemCtrlDisT.Clear();
-		m_VisCharCtrl.Clear();
-        
-		// A count mismatch means keys and values no longer pair up by index, so loading stops
-		// instead of matching the wrong values.
-		if( keysEmotion.Count != valuesEmotion.Count )
-            throw new System.Exception(string.Format("there are {0} keys and {1} values after deserialization. Make sure that both key and value types are serializable.", keysEmotion.Count, valuesEmotion.Count));
+	private float m_fNextDelay;
+	private bool m_bNextDelayActive;
 
-		if( keysVisItem.Count != valuesVisItem.Count )
-            throw new System.Exception(string.Format("there are {0} keys and {1} values after deserialization. Make sure that both key and value types are serializable.", keysVisItem.Count, valuesVisItem.Count));
-		
-		if( keysVisItemDisT.Count != valuesVisItemDisT.Count )
-            throw new System.Exception(string.Format("there are {0} keys and {1} values after deserialization. Make sure that both key and value types are serializable.", keysVisItemDisT.Count, valuesVisItemDisT.Count));
-		
-		if( keysVisChar.Count != valuesVisChar.Count )
-            throw new System.Exception(string.Format("there are {0} keys and {1} values after deserialization. Make sure that both key and value types are serializable.", keysVisChar.Count, valuesVisChar.Count));
-		
+	[SerializeField]
+	public CInsceneTextComponent m_pTextBox;
+	
+	[SerializeField]
+	public CInsceneImageSliced m_pSlicedBorder;
+	[SerializeField]
+	public GameObject m_pNextIcon;
+	[SerializeField]
+	public bool m_bNextOnBottom = false;
+	
+	[SerializeField]
+	public CInsceneTextComponent.ETextDirection m_eTextDirection;
 
-        for( int i = 0; i < keysEmotion.Count; i++ )
-            m_EmotionsCtrl.Add(keysEmotion[i], valuesEmotion[i]);
-			
-		for( int i = 0; i < keysVisItem.Count; i++ )
-            m_VisItemCtrl.Add(keysVisItem[i], valuesVisItem[i]);
+	[SerializeField]
+	public float m_fNextWidth;
 
-		for( int i = 0; i < keysVisItemDisT.Count; i++ )
-            m_VisItemCtrlDisT.Add(keysVisItemDisT[i], valuesVisItemDisT[i]);
+	public virtual bool NextOnBottom 
+	{ 
+		get { return m_bNextOnBottom; }  
+		// Every layout setter calls Recalc, so changing several values relayouts several times.
+		set { m_bNextOnBottom = value; Recalc(); }
+	}
 
-		// Migration-Check: Check if Item-List and Item-Dirty-Hide-List are complete
-		foreach( KeyValuePair<int, bool>	kv in m_VisItemCtrl )
+	public virtual CInsceneTextComponent.ETextDirection TextDirection 
+	{ 
+		get { return m_eTextDirection; }  
+		set { m_eTextDirection = value; Recalc(); }
+	}
+
+	public virtual float NextWidth 
+	{ 
+		get { return m_fNextWidth; }  
+		set { m_fNextWidth = value; Recalc(); }
+	}
+
+	public virtual Vector2 NextOffset 
+	{ 
+		get { return m_vNextOffset; }  
+		set { m_vNextOffset = value; Recalc(); }
+	}
+
+	public override EAlignV AlignV 
+	{ 
+		get { return base.AlignV; }
+		set { base.AlignV = value; Recalc();  }
+	}
+	
+	public override EAlignH AlignH 
+	{
+		get { return base.AlignH; } 
+		set { base.AlignH = value; Recalc(); }
+	}
+
+	public virtual Vector2 MinSize 
+	{ 
+		get { return m_vMinSize; }  
+		set { m_vMinSize = value; Recalc(); }
+	}
+
+	public virtual float MaxWidth 
+	{
+		get { return m_fMaxWidth; }  
+		set { m_fMaxWidth = value; Recalc(); }
+	}
+	
+	public override Vector2 Size 
+	{ 
+		get 
 		{
-			if( m_VisItemCtrlDisT.ContainsKey(kv.Key) == false ) {
-				m_VisItemCtrlDisT.Add( kv.Key, true );
-			}
+			return base.Size;
 		}
-
-		// Migration-Check: Check if Item-Dirty-Hide-List contains entries which doesn't exist any more
-		List<int>	vRemoveIDs= new List<int>();
-		foreach( KeyValuePair<int, bool>	kv in m_VisItemCtrlDisT )
+		set 
 		{
-			if( m_VisItemCtrl.ContainsKey(kv.Key) == false ) {
-				vRemoveIDs.Add( kv.Key );
-			}
+			base.Size = value;
 		}
-		foreach( int iRemove in vRemoveIDs )
-			m_VisItemCtrlDisT.Remove( iRemove );
-
-		for( int i = 0; i < keysVisChar.Count; i++ )
-            m_VisCharCtrl.Add(keysVisChar[i], valuesVisChar[i]);
-    }
-	
-	
-// ----------------------------------------------------------------------------
-
-	public void AddEmotionController(CInsceneCharackterObject _charObj){
-		// Null and already-registered characters are ignored, so a repeated add keeps the existing
-		// emote. A new entry starts with an empty emote name.
-		if (_charObj==null) return;
-		if (m_EmotionsCtrl.ContainsKey(_charObj.uid)) return;
-		m_EmotionsCtrl.Add (_charObj.uid, "");
 	}
 	
-	public void RemoveEmotionController(int _uid){
-		if (!m_EmotionsCtrl.ContainsKey(_uid)) return;
-		m_EmotionsCtrl.Remove (_uid);
-	}
-	
-// ----------------------------------------------------------------------------
-
-	public void AddVisCharController(CInsceneCharackterObject _charObj)
+	public string Text
 	{
-		if(_charObj==null) return;
-		if(m_VisCharCtrl.ContainsKey(_charObj.uid)) return;
-		m_VisCharCtrl.Add(_charObj.uid, true);
-	}
-	
-	public void RemoveVisCharController(int _uid)
-	{
-		if(!m_VisCharCtrl.ContainsKey(_uid)) return;
-		m_VisCharCtrl.Remove(_uid);
-	}
-	
-// ----------------------------------------------------------------------------
-
-	public void AddVisItemController(CSceneObject<UnityEngine.Object> _itemObj)
-	{
-		// Both item dictionaries are always added to and removed from together, so their key sets
-		// stay identical, as OnAfterDeserialize also enforces.
-		if(_itemObj==null) return;
-		if(m_VisItemCtrl.ContainsKey(_itemObj.uid)) return;
-		m_VisItemCtrl.Add(_itemObj.uid, true);
-		m_VisItemCtrlDisT.Add(_itemObj.uid, true);
-	}
-	
-	public void RemoveVisItemController(int _uid)
-	{
-		if(!m_VisItemCtrl.ContainsKey(_uid)) return;
-		m_VisItemCtrl.Remove(_uid);
-		m_VisItemCtrlDisT.Remove(_uid);
-	}
-}
-
-[Serializable]
-public class CInsceneDialogObject : CBaseInsceneObject<CInsceneDialog> {
-	public override bool Enabled { get {
-			return base.Enabled;
-		
-		}
-
-		set {
-			
-			// With a live object, the flag and the object's active state change together and the
-			// base setter is skipped. Without one, only the base setter runs.
-			if(Object!=null) {
-				m_bEnabled=value;
-				Object.SetActive(value);
-				return;
-			}
-			base.Enabled=value;
+		get { return m_szText; }
+		set 
+		{ 
+			// Null is stored as an empty string so the text box never receives null.
+			if(string.IsNullOrEmpty(value))
+				m_szText = "";
+			else
+				m_szText = value; 
+			Recalc();
 		}
 	}
 
-}
-
-[Serializable]
-
-public class CInsceneChar: CInsceneObjectBaseData {
-	
-	public float m_fScaleFactor= 1.0f;
-}
-
-[Serializable]
-public class CInsceneCharackterObject : CBaseInsceneObject<CInsceneCharacter> {
-	
-	public override bool Enabled { get {
-			
-			return base.Enabled;
-		
+	// Recalcs the size and the positions of the text and the sliced image
+	public void Recalc()
+	{
+		// set shared/same values for the two objects, overwerite in the below code for the sliced image
+		if(m_pTextBox != null)
+		{
+			m_pTextBox.AlignH = this.AlignH;
+			m_pTextBox.AlignV = this.AlignV;
+			m_pTextBox.SetTextDirection(m_eTextDirection);
+			// The first pass uses the full max width so the measured text dimensions wrap against
+			// that width.
+			m_pTextBox.Size = new Vector2(m_fMaxWidth, this.Size.y);
 		}
 		
-
-		set {
+		bool bInvert = false;
+		if(m_pSlicedBorder != null)
+		{
+			m_pSlicedBorder.AlignH = this.AlignH;
+			m_pSlicedBorder.gameObject.transform.localScale = Vector3.one;
 			
-			if(Object!=null) {
-				m_bEnabled=value;
-				Object.SetActive(value);
-				return;
-			}
-			base.Enabled=value;
+			// Right alignment is drawn as a left-aligned border mirrored on X. The flip is applied
+			// after the dimensions are set below.
+			if(AlignH == EAlignH.Right) bInvert = true;
 		}
+		
+		// in order to calculate the size we need a text... it is also overwritten through the dimensions
+		if(m_pTextBox != null) m_pTextBox.Text = m_szText;
+		
+		// calc dimensions of text, dim is not given back on first calc...
+		Vector2 vCurTextDim = m_vMinSize;
+		
+		if(m_pTextBox != null && m_pTextBox.Text != null) 
+			vCurTextDim = m_pTextBox.GetTextDimensions();
+		
+		// set text dim
+		if(m_pTextBox != null) 
+		{
+			// z = -5 places the text in front of the border, which is at z = 0.
+			m_pTextBox.gameObject.transform.localPosition = new Vector3(0.0f, 0.0f, -5.0f);
+			m_pTextBox.Size = vCurTextDim;
+			// Set again after the size change so the text is laid out in the final box.
+			m_pTextBox.Text = m_szText;
+		}
+		
+		// calc sliced image dim
+		Vector2 vSlicedImageDim = Vector2.zero;
+		// min
+		vSlicedImageDim.x = Mathf.Max(vCurTextDim.x, m_vMinSize.x);
+		vSlicedImageDim.y = Mathf.Max(vCurTextDim.y, m_vMinSize.y);
+
+		m_vSlicedImageSize = vSlicedImageDim;
+		m_vSlicedImageMoveOffset = Vector2.zero;
+		this.Size = vSlicedImageDim;
+		
+		if(m_pSlicedBorder != null)
+		{
+			Vector2 vMultiplier = m_pSlicedBorder.GetPixelMultiplier();
+
+			float a = vSlicedImageDim.x;
+			float b = vSlicedImageDim.y;
+			
+			// Left and top borders are both scaled by the multiplier's x, right and bottom by its
+			// y. For example, borders of 8 with multiplier (2,2) give 16 per side.
+			Vector2 borders = new Vector2(m_pSlicedBorder.SlicedSprite.borderLeft * vMultiplier.x, 
+			                              m_pSlicedBorder.SlicedSprite.borderTop * vMultiplier.x);
+			Vector2 borderOut = new Vector2(m_pSlicedBorder.SlicedSprite.borderRight * vMultiplier.y,
+			                                m_pSlicedBorder.SlicedSprite.borderBottom * vMultiplier.y);
+
+			// The image size is the content size plus both border sides, so the border sits
+			// outside the text.
+			Vector2 allBorders = borders + borderOut;
+			
+			m_vSlicedImageSize = new Vector2(a,b) + allBorders;
+			
+			switch(m_pSlicedBorder.AlignH)
+			{
+				case EAlignH.Left:		m_vSlicedImageMoveOffset.x = -1.0f * borders.x; break;
+				case EAlignH.Center:	m_vSlicedImageMoveOffset.x = (-1.0f * borders.x + borderOut.x) / 2.0f; break;
+				case EAlignH.Right:		m_vSlicedImageMoveOffset.x = borderOut.x; break;
+			}
+			
+			switch(m_pSlicedBorder.AlignV)
+			{
+				case EAlignV.Top:		m_vSlicedImageMoveOffset.y = borders.y; break;
+				case EAlignV.Center:	m_vSlicedImageMoveOffset.y = (borders.y - borderOut.y) / 2.0f; break;
+				case EAlignV.Bottom:	m_vSlicedImageMoveOffset.y = (-1.0f * borderOut.y); break;
+			}
+			
+			// the align goes to the center, if it is bottom, we have to move it bottom by hand, so adding here adds a move upward
+			if(AlignV == EAlignV.Center)
+			{
+				// The border is anchored at its top, so with centered or bottom text it is moved
+				// up by half or all of the text height.
+				m_vSlicedImageMoveOffset.y += vCurTextDim.y / 2.0f;
+			}
+			else if(AlignV == EAlignV.Bottom)
+			{
+				m_vSlicedImageMoveOffset.y += vCurTextDim.y;
+			}
+
+			m_pSlicedBorder.gameObject.transform.localPosition = new Vector3(m_vSlicedImageMoveOffset.x,
+			                                                              m_vSlicedImageMoveOffset.y,
+			                                                              0.0f);
+			
+			m_pSlicedBorder.SetDimensions(m_vSlicedImageSize);
+			
+			if(bInvert)
+			{
+				m_pSlicedBorder.AlignH = EAlignH.Left;
+				m_pSlicedBorder.gameObject.transform.localScale = new Vector3(-1.0f, 1.0f, 1.0f);
+			}
+
+			if(m_pNextIcon != null)
+			{
+				Vector3 nextIconPos = GetRelativeAnchor();
+				// Starts from the bubble's left edge and its top or bottom edge.
+				nextIconPos.x -= m_vSlicedImageSize.x / 2.0f;
+				if(m_bNextOnBottom) nextIconPos.y -= m_vSlicedImageSize.y / 2.0f;
+				else nextIconPos.y += m_vSlicedImageSize.y / 2.0f;
+				
+				switch(this.AlignH)
+				{
+					// just move the width, y position, height you will handle by yourself!
+					case EAlignH.Left:		nextIconPos.x += (m_vSlicedImageSize.x - m_fNextWidth); break;
+					// Centered puts the icon in the middle: (width - icon width) / 2, for example
+					// (200 - 20) / 2 = 90.
+					case EAlignH.Center:	nextIconPos.x += (m_vSlicedImageSize.x - m_fNextWidth)/2.0f; break;
+					// Right alignment keeps the left edge, which the mirrored border turns into
+					// the visual far side.
+					case EAlignH.Right:		break;
+				}
+				
+				Vector2 offset = m_vNextOffset + new Vector2(nextIconPos.x, nextIconPos.y);
+				m_pNextIcon.gameObject.transform.localPosition = offset;
+			}
+		}
+	}
+	
+
+	public override void SetActive(bool bActive)
+	{
+		// The root stays active even when hiding so OnUpdate keeps running; only the children
+		// follow bActive.
+		gameObject.SetActive(true);
+		gameObject.SetActiveRecursively(true);
+
+		if(m_pTextBox != null)
+			m_pTextBox.SetActive(bActive);
+		
+		if(m_pSlicedBorder != null)
+			m_pSlicedBorder.SetActive(bActive);
+
+		m_bNextDelayActive = bActive;
+		
+		SetNextIconActive(bActive);
+		
+	}
+	
+	public void SetNextIconActive(bool bActive)
+	{
+		if(m_pNextIcon != null) 
+			m_pNextIcon.SetActive(bActive);
+
+		if(bActive == false)
+		{
+			// Hiding arms a 0.5 s delay before the icon may reappear, but only while
+			// m_bNextDelayActive is set.
+			m_fNextDelay = 0.5f;
+		}
+		else
+		{
+			m_fNextDelay = 0.0f;
+		}
+	}
+	
+	public override void OnUpdate()
+	{
+		base.OnUpdate();
+		
+		if(m_fNextDelay > 0.0f && m_bNextDelayActive)
+		{
+			m_fNextDelay -= Time.deltaTime;
+			
+			if(m_fNextDelay <= 0.0f)
+				SetNextIconActive(true);
+		}
+	}
+	
+	public bool TextDelayFinished()
+	{
+		// Also true before any SetActive call, because the delay starts at zero.
+		return (m_fNextDelay <= 0.0f);
 	}
 }
