@@ -146,7 +146,7 @@ namespace ComponentTests
 					string[] files = Directory.GetFiles(folder, "*.cs", SearchOption.AllDirectories);
 					Assert.Equal(1, recorder.Refreshes);
 
-					// each wrapper is the one the project holds in 002_part
+					// each wrapper is the one the project holds in LanviVia/src
 					int shipped = 0;
 					foreach (Type t in typeof(CGuiTester).Assembly.GetTypes())
 					{
