@@ -26,7 +26,7 @@ public class CInsceneImage : CInsceneObject
 	{
 		// Size is only recomputed once a sprite is cached; the Sprite getter is not used here, so
 		// a missing cache leaves Size unchanged.
-		if (!(m_Sprite != null))
+		if (m_Sprite == null)
 		{
 			return;
 		}

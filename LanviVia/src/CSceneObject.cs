@@ -201,7 +201,7 @@ public class CSceneObject<T> : CDataObject where T : UnityEngine.Object
 		{
 			// Assignment goes through Object so path, scene and colliders are refreshed together;
 			// a null or a GameObject without T changes nothing.
-			if (!(value == null))
+			if (value != null)
 			{
 				T component = value.GetComponent(typeof(Component).IsAssignableFrom(typeof(T)) ? typeof(T) : typeof(Component)) as T;
 				if (component != null)
@@ -296,12 +296,12 @@ public class CSceneObject<T> : CDataObject where T : UnityEngine.Object
 				// root candidate is rejected and the next same-named root is tried.
 				for (int k = rootIndex + 1; k < pathParts.Length; k++)
 				{
-					if (!string.IsNullOrEmpty(pathParts[k]) && !(current == null))
+					if (!string.IsNullOrEmpty(pathParts[k]) && current != null)
 					{
 						current = SearchObjectInChilds(current, pathParts[k]);
 					}
 				}
-				if (!(current == null))
+				if (current != null)
 				{
 					result = current;
 					break;
@@ -333,7 +333,7 @@ public class CSceneObject<T> : CDataObject where T : UnityEngine.Object
 			child = _parent.transform.GetChild(i).gameObject;
 			// Only direct children are searched and the first match by name wins when names
 			// repeat.
-			if (!(child == null) && !(child.name != _name))
+			if (child != null && child.name == _name)
 			{
 				return child;
 			}

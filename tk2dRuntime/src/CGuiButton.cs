@@ -143,7 +143,7 @@ public class CGuiButton : CGuiElement
 	{
 		get
 		{
-			return !(this.m_TipValidElement != null) || this.m_TipValidElement.HitTest(Input.mousePosition);
+			return this.m_TipValidElement == null || this.m_TipValidElement.HitTest(Input.mousePosition);
 		}
 	}
 

@@ -242,7 +242,7 @@ namespace LanviVia {
 
 			if ( CanSwap() )
 			{
-				if ( !(currentStone == null) )
+				if ( currentStone != null )
 				{
 					Ray r = m_camera.ScreenPointToRay(Input.mousePosition);
 					RaycastHit2D[] hits = Physics2D.RaycastAll(r.origin, r.direction);
