@@ -142,7 +142,7 @@ namespace LanviVia
                          m_ErrorCounter.Reset();
 
                          // The drum variant gets 180 seconds, the other variant 150.
-                         PlayTime = (int)(m_ClothRoot.minigame == CHudMinigame_Click.Minigame.DRUM ? 180 : 150);
+                         PlayTime = m_ClothRoot.minigame == CHudMinigame_Click.Minigame.DRUM ? 180 : 150;
                      }
                      break;             
              }
