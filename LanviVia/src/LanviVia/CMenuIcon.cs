@@ -61,7 +61,7 @@ namespace LanviVia
 
         private void HandleIconSelect(sbyte id)
         {
-            if (id >= 3)
+            if (id >= Const.eMAX_ICONS)
             {
                 return;
             }

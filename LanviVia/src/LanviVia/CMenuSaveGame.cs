@@ -17,8 +17,8 @@ namespace LanviVia
     }
     private bool m_bModeNewGame = true;
 
-    private CGuiButton[] m_SlotButtons = new CGuiButton[3];
-    private CGuiSpriteSelector[] m_SlotIcons = new CGuiSpriteSelector[3];
+    private CGuiButton[] m_SlotButtons = new CGuiButton[Const.eNUM_PROFILES];
+    private CGuiSpriteSelector[] m_SlotIcons = new CGuiSpriteSelector[Const.eNUM_PROFILES];
 
     private bool m_bSlotSelected = false;
 
@@ -40,7 +40,7 @@ namespace LanviVia
     {
       m_menuRoot = FindElement("hm_savegame");
 
-      for(int iBtIdx = 0; iBtIdx < 3; ++iBtIdx)
+      for(int iBtIdx = 0; iBtIdx < Const.eNUM_PROFILES; ++iBtIdx)
       {
         // Names are zero-padded: Btn_Slot_00, Btn_Slot_01 and Btn_Slot_02.
         string name = string.Format("Btn_Slot_{0:00}", iBtIdx);
@@ -127,7 +127,7 @@ namespace LanviVia
     {
       // Indexes of 3 or more are ignored. Once a slot has led to the next menu, later presses do
       // nothing.
-      if(_idx < 3 && ! m_bSlotSelected)
+      if(_idx < Const.eNUM_PROFILES && ! m_bSlotSelected)
       {
         // The current profile is set before branching, so answering NO leaves it pointing at the
         // pressed slot.
