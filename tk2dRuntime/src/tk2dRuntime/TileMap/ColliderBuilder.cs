@@ -346,7 +346,8 @@ namespace tk2dRuntime.TileMap
                         foreach (var faceInd in faceInds)
                             finalIndices.Add(occupiedByFace + faceInd);
 
-                        // A mirror on one axis only reverses the winding, so swap two corners of each triangle
+                        // A mirror on one axis only reverses the winding, so swap two corners of each
+                        // triangle
                         int flip = spriteOrientation & 3;
                         if (flip == 1 || flip == 2)
                         {
