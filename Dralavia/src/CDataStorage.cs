@@ -265,7 +265,8 @@ public class CDataStorage
 
     /// <summary>
     /// Stores _Data under the id, reusing its chain and taking free blocks as it grows. The header
-    /// only becomes dirty and gets a new checksum if some block's content changed.
+    /// only becomes dirty and gets a new checksum if its size, its version or some block's content
+    /// changed.
     /// </summary>
     public void WriteDataBlock(int _BlockId, byte[] _Data, int _Version)
     {
@@ -273,6 +274,8 @@ public class CDataStorage
         CDataBlock currentBlock = GetStartBlockForHeader(dataheader);
         if (currentBlock == null) return;
 
+        if (dataheader.DataSize != _Data.Length || dataheader.m_Version != _Version)
+            dataheader.IsDirty = true;
         // Sizes must stay below 2^30, because bit 30 of the same field is the dirty flag.
         dataheader.DataSize = _Data.Length;
         dataheader.m_Version = _Version;

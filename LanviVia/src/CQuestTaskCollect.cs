@@ -64,12 +64,9 @@ public class CQuestTaskCollect : CQuestTaskBase
 	public override void OnLocationChanged(string _newLocation)
 	{
 		base.OnLocationChanged(_newLocation);
-		// The location sound plays at most once per task start; once it has played, later
-		// location changes still skip straight past the dialog check below as well.
-		if ( m_bLocationSndPlayed == true ) {
-			return;
-		}
-		if ( m_LocationSound.IsSfxSet == true
+		// The location sound plays at most once per task start.
+		if ( m_bLocationSndPlayed == false
+			&& m_LocationSound.IsSfxSet == true
 			&& m_iSndLocationUID >= 0 )
 		{
 			CLocationBase locBase = CBaseDataHandler.GetDataObjectByUIDOrNull<CLocationBase>(m_iSndLocationUID);
@@ -80,8 +77,7 @@ public class CQuestTaskCollect : CQuestTaskBase
 			}
 		}
 
-		// Reached only while the sound has not played, so a location dialog can start only on a
-		// change that happens before the sound plays.
+		// Checked on every change, so the dialog's location may differ from the sound's.
 		TryStartLocationDialog(_newLocation);
 	}
 

@@ -478,6 +478,12 @@ public class CUnityUtils
             middle = middle + current;
         }
 
+        // no sprite gave a center: nothing to move by
+        if (centerInSpriteList.Count == 0)
+        {
+            return;
+        }
+
         // middle
         middle.x = middle.x / centerInSpriteList.Count;
         middle.y = 0;
@@ -1469,10 +1475,9 @@ public class CUnityUtils
         
         float powVelocity = Vector3.Magnitude(_StartVelocity);
 
-        // Uses the apex formula v^2*sin(a)/(2g) with sin(a) not squared, and with gravity plus
-        // wind y in the denominator. The result is -1 both for zero gravity and for a real apex at
-        // -1.
-        float result = _StartPos.y +(Mathf.Sin(Mathf.Deg2Rad * _fAngle) * 0.5f) * ((powVelocity * powVelocity) / (_fGravity + _windAcc.y));
+        // Uses the apex formula v^2*sin^2(a)/(2g), with gravity plus wind y in the denominator. The
+        // result is -1 both for zero gravity and for a real apex at -1.
+        float result = _StartPos.y +(Mathf.Pow(Mathf.Sin(Mathf.Deg2Rad * _fAngle), 2) * 0.5f) * ((powVelocity * powVelocity) / (_fGravity + _windAcc.y));
 
         return result;
     }
@@ -1599,12 +1604,8 @@ public class CUnityUtils
                 break;
             }
 
-            // A power above powerMax is kept, not reset, so if the loop runs out it stays non-zero
-            // and the method returns true with the last angle tried.
-            if (!(power > powerMax))
-            {
-                power = 0;
-            }
+            // Reset, so if the loop runs out the method returns false.
+            power = 0;
             angleMin += angleStepSize;
         }
 
@@ -1641,13 +1642,14 @@ public class CUnityUtils
         if (_fGravity == 0)
             return -1;
 
-        // Solves for the times at which y equals _yPos, and returns the x of the later root if it
+        // Solves T^2 - p*T - q = 0 (GetTrajectoryPosition's y) for the scaled times T at which y
+        // equals _yPos, divides them by _fSpeedFactor, and returns the x of the later root if it
         // is positive, otherwise the earlier one, otherwise 0. When the discriminant is negative,
         // both roots are NaN and the result is 0.
-        float p = (_StartVelocity.y * _fSpeedFactor) / (_fGravity * 0.5f);
-        float q = (_StartPos.y - _yPos) / (_fGravity * 0.5f);
-        float t1 = p + Mathf.Sqrt((p * p) - q);
-        float t2 = p - Mathf.Sqrt((p * p) - q);
+        float p = _StartVelocity.y / ((_fGravity + _windAcc.y) * 0.5f);
+        float q = (_StartPos.y - _yPos) / ((_fGravity + _windAcc.y) * 0.5f);
+        float t1 = (p * 0.5f + Mathf.Sqrt((p * p) * 0.25f + q)) / _fSpeedFactor;
+        float t2 = (p * 0.5f - Mathf.Sqrt((p * p) * 0.25f + q)) / _fSpeedFactor;
         if (t1 > 0)
         {
             return GetTrajectoryPosition(_StartPos, _StartVelocity, t1, _fGravity, _fSpeedFactor, _windAcc).x;

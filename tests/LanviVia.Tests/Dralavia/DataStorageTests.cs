@@ -82,11 +82,15 @@ namespace DralaviaTests
 				storage.Save(file);
 				storage.WriteDataBlock(2, Bytes(21, 9));
 				storage.Save(file);
+				// a shorter start of the same data, and the same data under a new version
+				storage.WriteDataBlock(2, Bytes(15, 9));
+				storage.WriteDataBlock(0, Bytes(120, 7), 4);
+				storage.Save(file);
 
 				CDataStorage loaded = Small(8);
 				loaded.Load(file);
-				Assert.Equal(Bytes(120, 7), loaded.ReadDataBlock(0, null, 3));
-				Assert.Equal(Bytes(21, 9), loaded.ReadDataBlock(2, null));
+				Assert.Equal(Bytes(120, 7), loaded.ReadDataBlock(0, null, 4));
+				Assert.Equal(Bytes(15, 9), loaded.ReadDataBlock(2, null));
 				Assert.Equal(storage.GetDataBlockChecksum(0), loaded.GetDataBlockChecksum(0));
 				Assert.Empty(loaded.ReadDataBlock(1, null));
 			}

@@ -21,6 +21,7 @@ namespace DralaviaTests
 			Assert.Equal(1024, ms.GetBuffer().Length);
 			ms.Seek(-4, DSeekOrigin.End);
 			Assert.Equal(-7, ms.ReadInt32());
+			Assert.Equal(0, ms.Read(new byte[4], 0, 4));
 			ms.Seek(2, DSeekOrigin.Begin);
 			ms.Seek(1, DSeekOrigin.Current);
 			Assert.Equal(3, ms.ReadByte());

@@ -81,6 +81,27 @@ namespace GameTests
 		}
 
 		/// <summary>
+		/// With the location dialog moved to Schrottplatz, it comes on the way back out of
+		/// Werkstatt, where the location sound has played.
+		/// </summary>
+		[Fact]
+		public void ALocationDialogComesAfterTheSoundOfAnotherLocation()
+		{
+			using (PlayWorld play = new PlayWorld(_s => _s.Replace("\"m_iDlgLocationUID\":3,\"m_iDlgLocationDlgUid\":320", "\"m_iDlgLocationUID\":2,\"m_iDlgLocationDlgUid\":310"),
+				_w => _w.WriteSound("snd_werk", AudioCategory.SoundEffects, 0.5f)))
+			{
+				play.Continue(200);
+				play.Tap(Door);
+				Assert.True(CAudioManager.Instance.IsPlaying("snd_werk"));
+				Assert.False(CDialogController.IsDialogRunning());
+				play.World.Frames(2);
+				play.World.Click("Btn_Back");
+				Assert.Equal("Schrottplatz", CLocationManager.Instance.CurLocation);
+				Assert.True(CDialogController.IsDialogRunning());
+			}
+		}
+
+		/// <summary>
 		/// The location sound and dialog of Werkstatt come on entering it, the HUD's back button
 		/// leads out again; after the pause menu's exit the quest is played anew and they come again.
 		/// </summary>

@@ -68,6 +68,38 @@ namespace Tk2dRuntimeTests
 			float x = CUnityUtils.GetTrajectoryXPosition(0, new Vector3(100, 0, 0), new Vector3(0, 10, 0), 10, 1, Vector2.zero);
 
 			Assert.Equal(100, x);
+			// v (10,10), g 10: y 3.75 at the flight times 0.5 and 1.5, whatever the speed factor
+			Assert.Equal(15, CUnityUtils.GetTrajectoryXPosition(3.75f, Vector3.zero, new Vector3(10, 10, 0), 10, 2, Vector2.zero), 3);
+			// speed 10 at 30 degrees, g 10: the apex lies 10*10*0.25/20 above the start
+			Assert.Equal(1.25f, CUnityUtils.GetTrajectoryYMax(Vector3.zero, new Vector3(8.66f, 5, 0), 30, 10, 1, Vector2.zero), 2);
+		}
+
+		[Fact]
+		public void TheLaunchSearchFailsWhenNoAngleNeedsAPowerInRange()
+		{
+			float angle, power;
+			// 10 across under gravity 10: about 10 of power at 40 degrees
+			Assert.True(CUnityUtils.GetSpeedAndAngle(new Vector2(10, 0), 40, 50, 10, 0, 20, 1, new Vector2(0, -10), out angle, out power));
+			Assert.Equal(40, angle, 3);
+			Assert.InRange(power, 9.9f, 10.2f);
+
+			Assert.False(CUnityUtils.GetSpeedAndAngle(new Vector2(10, 0), 40, 50, 10, 0, 5, 1, new Vector2(0, -10), out angle, out power));
+			Assert.Equal(0, angle);
+			Assert.Equal(0, power);
+		}
+
+		[Fact]
+		public void CenteringSpritesWithNoCenterLeavesThePosition()
+		{
+			using (Tk2dWorld world = new Tk2dWorld())
+			{
+				GameObject root = EngineHost.LoadObjectDescription(
+					"{\"name\":\"Root\",\"position\":[5,0,0],\"children\":[{\"name\":\"S\",\"components\":[{\"type\":\"tk2dSprite\"}]}]}");
+
+				CUnityUtils.SetSpriteGameObjectCenterPosition(root);
+
+				Assert.Equal(new Vector3(5, 0, 0), root.transform.localPosition);
+			}
 		}
 	}
 }

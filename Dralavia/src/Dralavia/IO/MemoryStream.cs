@@ -207,7 +207,9 @@ namespace Dralavia.IO
 		/// </summary>
 		public override int Read( byte[] _Buffer, int _Offset, int _Count)
 		{
-			int BufferRemaining = BufferRemain();
+			// Only the bytes up to Length were written; a growable buffer's spare capacity is not
+			// content.
+			int BufferRemaining = Length - Position;
 			int BufferRemainAfter = BufferRemaining - _Count;
 			
 			if ( BufferRemainAfter >= 0 ) // we are good, already have space residing in the buffer
